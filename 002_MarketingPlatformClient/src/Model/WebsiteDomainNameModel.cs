@@ -1,0 +1,8 @@
+namespace MarketingPlatform.Client.Model
+{
+    public class WebsiteDomainNameModel
+    {
+        public string Copyright { get; set; }
+        public string DomainUrl { get; set; }
+    }
+}

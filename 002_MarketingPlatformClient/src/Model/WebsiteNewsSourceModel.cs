@@ -1,0 +1,14 @@
+namespace MarketingPlatform.Client.Model
+{
+    /// <summary>
+    /// 资料来源记录
+    /// </summary>
+    public class WebsiteNewsSourceModel
+    {
+        /// <summary>
+        /// A source link tied to a column by NodeId.
+        /// </summary>
+        public int NodeId { get; set; }
+        public string LinkUrl { get; set; }
+    }
+}
