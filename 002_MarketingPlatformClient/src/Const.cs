@@ -1,3 +1,4 @@
+using MarketingPlatform.Client.Common;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Reflection;

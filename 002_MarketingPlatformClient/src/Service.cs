@@ -251,36 +251,36 @@ namespace MarketingPlatform.Client
         /// 编辑站点产品
         /// </summary>
         /// <returns></returns>
-        internal static BaseModel<Introduction> EditProductIntroductionSite(ProductIntroductionSiteModel model)
+        internal static BaseModel<Model.Introduction> EditProductIntroductionSite(ProductIntroductionSiteModel model)
         {
-            return PostJson<Introduction>("api/site/editintro", model);
+            return PostJson<Model.Introduction>("api/site/editintro", model);
         }
         /// <summary>
         /// 根据ID获取详细信息
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        internal static BaseModel<Introduction> GetIntroductionDetailSite(int id)
+        internal static BaseModel<Model.Introduction> GetIntroductionDetailSite(int id)
         {
-            return GetServiceResult<Introduction>("api/site/getintrodetail", new[] { new KeyValuePair<string, string>("id", string.Format("{0}", id)) });
+            return GetServiceResult<Model.Introduction>("api/site/getintrodetail", new[] { new KeyValuePair<string, string>("id", string.Format("{0}", id)) });
         }
         /// <summary>
         /// 编辑站点产品
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        internal static BaseModel<Introduction> EditProductIntroParagraphSite(ProductIntroductionSiteModel model)
+        internal static BaseModel<Model.Introduction> EditProductIntroParagraphSite(ProductIntroductionSiteModel model)
         {
-            return PostJson<Introduction>("api/site/editintroparagraph", model);
+            return PostJson<Model.Introduction>("api/site/editintroparagraph", model);
         }
         /// <summary>
         /// 根据ID获取详细段落信息
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        internal static BaseModel<Introduction> GetIntroParagraphDetailSite(int id)
+        internal static BaseModel<Model.Introduction> GetIntroParagraphDetailSite(int id)
         {
-            return GetServiceResult<Introduction>("api/site/getintroparagraphdetail", new[] { new KeyValuePair<string, string>("id", string.Format("{0}", id)) });
+            return GetServiceResult<Model.Introduction>("api/site/getintroparagraphdetail", new[] { new KeyValuePair<string, string>("id", string.Format("{0}", id)) });
         }
         /// <summary>
         /// 站点编辑产品关键词

@@ -1,6 +1,5 @@
 using System;
 
-using MarketingPlatform.Models;
 
 namespace MarketingPlatform.Client
 {
@@ -29,7 +28,7 @@ namespace MarketingPlatform.Client
                 // The raw field is set before the change is raised so listeners read the new
                 // value.
                 _isSelectedAll = value;
-                NotifyIsSelectedAllPropertyChanged();
+                NotifyIsSelectedAllPropertyChanged(0);
             }
         }
     }

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 
-using MarketingPlatform.Models;
 using MarketingPlatform.Client.Dialog;
 
 using Xceed.Wpf.Toolkit.Core.Utilities;
