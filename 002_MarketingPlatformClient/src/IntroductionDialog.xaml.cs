@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using MarketingPlatform.Client.Common;
 using MarketingPlatform.Client.Dialog;
 using MarketingPlatform.Client.Model;
-using MarketingPlatform.Client.UI;
 using System.Web;
 using System.Threading.Tasks;
 using Xceed.Wpf.Toolkit;
@@ -24,8 +23,8 @@ namespace MarketingPlatform.Client
 
         private ProductIntroductionRecord _dataItem;
         private Action<RichTextEditor> _initRichTextCallback;
-        private Func<ProductIntroductionRecord, bool, BaseModel<Introduction>> _editIntroductionCallback;
-        private Func<int, BaseModel<Introduction>> _loadIntroductionCallback;
+        private Func<ProductIntroductionRecord, bool, BaseModel<Model.Introduction>> _editIntroductionCallback;
+        private Func<int, BaseModel<Model.Introduction>> _loadIntroductionCallback;
         private Func<ProductIntroductionRecord, ProductIntroductionRecord> _addCallback;
         private Func<bool> _canContinueCallback;
         private Func<string, string> _introductionValidationCallback;
@@ -33,8 +32,8 @@ namespace MarketingPlatform.Client
         /// Dialog for writing one introduction text. The record is edited in place, so callers see
         /// Content, Id and IsAdded change even when the dialog is cancelled.
         /// </summary>
-        public IntroductionDialog(ProductIntroductionRecord dataItem, Action<RichTextEditor> initRichTextCallback, Func<ProductIntroductionRecord, bool, BaseModel<Introduction>> editIntroductionCallback,
-            Func<int, BaseModel<Introduction>> loadIntroductionCallback, Func<ProductIntroductionRecord, ProductIntroductionRecord> addCallback, Func<bool> canContinueCallback, Func<string, string> introductionValidationCallback)
+        public IntroductionDialog(ProductIntroductionRecord dataItem, Action<RichTextEditor> initRichTextCallback, Func<ProductIntroductionRecord, bool, BaseModel<Model.Introduction>> editIntroductionCallback,
+            Func<int, BaseModel<Model.Introduction>> loadIntroductionCallback, Func<ProductIntroductionRecord, ProductIntroductionRecord> addCallback, Func<bool> canContinueCallback, Func<string, string> introductionValidationCallback)
         {
             InitializeComponent();
 

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
-using MarketingPlatform.Client.Api;
 using MarketingPlatform.Client.Common;
-using MarketingPlatform.Client.Admin.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

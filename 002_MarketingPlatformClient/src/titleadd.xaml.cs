@@ -238,7 +238,7 @@ namespace MarketingPlatform.Client
 
         void BtnAddRigion_Click(object sender, RoutedEventArgs e)
         {
-            var editor = new KeywordsEdit(true, false);
+            var editor = new KeywordsEdit(true, false, null);
             var ret = ThirdLevelMenuButtonDialog.ShowDialog("", editor, new Thickness(20, 20, 20, 10), true, System.Windows.SizeToContent.WidthAndHeight, 955, 630);
             if (ret == true)
             {
@@ -248,7 +248,7 @@ namespace MarketingPlatform.Client
 
         void BtnAddBrand_Click(object sender, RoutedEventArgs e)
         {
-            var editor = new KeywordsEdit(false, false);
+            var editor = new KeywordsEdit(false, false, null);
             var ret = ThirdLevelMenuButtonDialog.ShowDialog("添加品牌", editor, null, true, System.Windows.SizeToContent.WidthAndHeight, 955, 630);
             if (ret == true)
             {
@@ -258,7 +258,7 @@ namespace MarketingPlatform.Client
 
         void BtnAddSuffix_Click(object sender, RoutedEventArgs e)
         {
-            var editor = new KeywordsEdit(false, false);
+            var editor = new KeywordsEdit(false, false, null);
             var ret = ThirdLevelMenuButtonDialog.ShowDialog("添加修饰词", editor, null, true, System.Windows.SizeToContent.WidthAndHeight, 955, 630);
             if (ret == true)
             {
@@ -272,7 +272,7 @@ namespace MarketingPlatform.Client
             var item = btn.DataContext as TitleItem;
             if (item != null)
             {
-                var editor = new KeywordsEdit(false, true);
+                var editor = new KeywordsEdit(false, true, null);
                 editor.TxtContent.Text = item.Name;
                 var ret = ThirdLevelMenuButtonDialog.ShowDialog("编辑词语", editor, null, true, System.Windows.SizeToContent.WidthAndHeight, 955, 630);
                 if (ret == true)

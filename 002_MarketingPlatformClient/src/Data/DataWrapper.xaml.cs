@@ -1,4 +1,3 @@
-using MarketingPlatform.Client.Data.Section;
 using MarketingPlatform.Client.Model;
 using System;
 using System.Threading;
@@ -6,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using MarketingPlatform.Client.Common;
 using System.Threading.Tasks;
-using MarketingPlatform.Client.Client.Account.Section;
 
 namespace MarketingPlatform.Client.Data
 {

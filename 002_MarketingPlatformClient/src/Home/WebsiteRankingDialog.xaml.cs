@@ -6,6 +6,7 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 using MarketingPlatform.Client.Dialog;
 using MarketingPlatform.Client.Model;
+using MarketingPlatform.Client.Common;
 using Xceed.Wpf.Toolkit;
 
 namespace MarketingPlatform.Client.Home

@@ -1,5 +1,3 @@
-using MarketingPlatform.Model;
-using MediaLibary;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;

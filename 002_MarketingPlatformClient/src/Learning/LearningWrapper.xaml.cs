@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
-using MarketingPlatform.Model;
-using MarketingPlatform.Client.Shared;
 using Xceed.Wpf.Toolkit;
 
 namespace MarketingPlatform.Client.Learning

@@ -46,7 +46,7 @@ namespace MarketingPlatform.Client.Seo
                         {
                             errorMessage = "查询失败！";
                         }
-                        ThirdLevelMenuButtonDialog.ShowMessage(this, errorMessage, IsSuccess: false);
+                        ThirdLevelMenuButtonDialog.ShowMessage(this, errorMessage, autoClose: false);
                     }
                     else
                     {
@@ -65,7 +65,7 @@ namespace MarketingPlatform.Client.Seo
                         }
                         else if (App.Current.ShouldShowErrorMessage(result.Code))
                         {
-                            ThirdLevelMenuButtonDialog.ShowMessage(this, result.Msg, IsSuccess: false);
+                            ThirdLevelMenuButtonDialog.ShowMessage(this, result.Msg, autoClose: false);
                         }
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());

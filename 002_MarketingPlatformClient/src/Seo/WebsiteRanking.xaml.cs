@@ -16,6 +16,7 @@ namespace MarketingPlatform.Client.Seo
     using System.Windows.Documents;
     using System.Windows.Threading;
     using MarketingPlatform.Client.Model;
+    using MarketingPlatform.Client.Common;
     using Xceed.Wpf.Toolkit;
    
 
@@ -265,7 +266,7 @@ namespace MarketingPlatform.Client.Seo
 
                 if (_records.Count == 0)
                 {
-                    ThirdLevelMenuButtonDialog.ShowMessage(this, "没有找到关键词！", isError: false);
+                    ThirdLevelMenuButtonDialog.ShowMessage(this, "没有找到关键词！", autoClose: false);
                 }
 
                 SyncRecordsDisplay();
@@ -450,7 +451,7 @@ namespace MarketingPlatform.Client.Seo
                 }
                 catch (Exception)
                 {
-                    ThirdLevelMenuButtonDialog.ShowMessage(this, "批量查询失败！", isError: false);
+                    ThirdLevelMenuButtonDialog.ShowMessage(this, "批量查询失败！", autoClose: false);
                 }
             }
             ThirdLevelMenuButtonDialog.SetDialogMaskVisible(this, false);
@@ -464,7 +465,7 @@ namespace MarketingPlatform.Client.Seo
         {
             if (_records.Count == 0)
             {
-                ThirdLevelMenuButtonDialog.ShowMessage(this, "当前无记录！", isError: false);
+                ThirdLevelMenuButtonDialog.ShowMessage(this, "当前无记录！", autoClose: false);
                 return;
             }
 

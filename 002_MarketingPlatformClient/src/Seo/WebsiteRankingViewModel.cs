@@ -1,4 +1,3 @@
-using MarketingPlatform.Client.SystemFramework;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
