@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Reflection;
+using MarketingPlatform.Client.Common;
 
 namespace MarketingPlatform.Client
 {
@@ -19,6 +20,12 @@ namespace MarketingPlatform.Client
         public const string ConfirmLeaveCurrentPage = "是否离开当前页面？";
         public const string VisitServerFailure = "当前网络不可用，请检查你的网络设置";
         public const int BaseScore = 300;
+
+        // The keyword suggestion services, {0} = the keywords; served by the server the client is pointed at.
+        public static string BaiduKeywordRecomendAddress { get { return HttpClientHelper.PrefixUrl + "suggest/baidu?wd={0}"; } }
+        public static string SougouKeywordRecomendAddress { get { return HttpClientHelper.PrefixUrl + "suggest/sogou?key={0}"; } }
+        public static string _360KeywordRecomendAddress { get { return HttpClientHelper.PrefixUrl + "suggest/360?word={0}"; } }
+        public static string TaobaoKeywordRecomendAddress { get { return HttpClientHelper.PrefixUrl + "suggest/taobao?q={0}"; } }
 
         public static readonly string RefreshRankingHint = "我们正在马不停蹄的给你更新排名数据，请耐心等待！" + Environment.NewLine + "刷新约1小时后更新排名数据。";
         public static readonly string RefreshRankingHintKeywords = "我们正在马不停蹄的给你更新排名数据，请耐心等待！" + Environment.NewLine + "刷新约1小时后更新排名数据。";
