@@ -1,7 +1,7 @@
+using MarketingPlatform.Client.Common;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Reflection;
-using MarketingPlatform.Client.Common;
 
 namespace MarketingPlatform.Client
 {
