@@ -41,7 +41,7 @@ namespace MarketingPlatform.Client
             {
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (ServiceLogin.AutoLogin().IsSuccess)
+                    if (Check(ServiceLogin.AutoLogin()))
                     {
                         OnSignedIn();
                     }
