@@ -23,6 +23,11 @@ namespace MarketingPlatform.Client
         {
             InitializeComponent();
             Current = this;
+            TabItemSite.Content = new Website.SiteWrapper();
+            TabItemProduct.Content = new Website.ProductWrapper();
+            TabItemData.Content = new Data.DataWrapper();
+            TabItemLearning.Content = new Learning.LearningWrapper();
+            TabItemTool.Content = new Tool.ToolWrapper();
             Title = OEMInfo.ProductName;
         }
 
