@@ -167,6 +167,7 @@ namespace MarketingPlatform.Client
                 if (startOfContinuousWhiteSpaceIndex > -1)
                 {
                     paragraphBuilder.Append(intro.Substring(startOfContinuousWhiteSpaceIndex, i - startOfContinuousWhiteSpaceIndex + 1));
+                    startOfContinuousWhiteSpaceIndex = -1;
                     continue;
                 }
                 paragraphBuilder.Append(character);
