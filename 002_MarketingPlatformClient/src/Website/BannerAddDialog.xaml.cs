@@ -1,4 +1,5 @@
 using System;
+using MarketingPlatform.Client.Common;
 using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;

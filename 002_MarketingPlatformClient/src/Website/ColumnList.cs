@@ -280,7 +280,7 @@ namespace MarketingPlatform.Client.Website
 
         {
 
-            var r = Service.GetWebsiteColumnManagementColumnSelectList(isDownlist: true);
+            var r = Service.GetWebsiteColumnManagementColumnSelectList(hasDisabled: true);
 
             if (r.IsSuccess)
 

@@ -1,6 +1,5 @@
 using MarketingPlatform.Client.Common;
 using MarketingPlatform.Client.Model;
-using MarketingPlatform.Client.SDK;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

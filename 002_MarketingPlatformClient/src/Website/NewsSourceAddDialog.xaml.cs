@@ -1,3 +1,4 @@
+using MarketingPlatform.Client.Common;
 using MarketingPlatform.Client.Dialog;
 using MarketingPlatform.Client.Model;
 using System;

@@ -152,7 +152,7 @@ namespace MarketingPlatform.Client.Website
 
                 if (App.Current.ShouldShowErrorMessage(result.Code))
                 {
-                    Launcher.ThirdLevelMenuButtonDialog.ShowMessage(this, result.Msg, true);
+                    ThirdLevelMenuButtonDialog.ShowMessage(this, result.Msg, true);
                 }
 
                 SetTableRowsEmpty();

@@ -628,7 +628,7 @@ namespace MarketingPlatform.Client.Website
 
 
                 var checkCharacters = _viewModel.ProductName.Distinct().Select(p => char.ToUpper(p));
-                var keywordsValid = newKeywordsValid.Where(p => p.ToUpper().CheckKeyword(checkCharacters)).Except(currentKeywords).ToList();
+                var keywordsValid = newKeywordsValid.Where(p => BusinessHelper.CheckKeyword(p.ToUpper(), checkCharacters)).Except(currentKeywords).ToList();
 
 
                 return CheckKeywords(keywordsValid);

@@ -209,7 +209,7 @@ namespace MarketingPlatform.Client.Website
                         // because ShowDialog blocks until the dialog closes.
                         ProductEditor.LoadProduct(productInfo);
                         ProductEditor.ScrollToTop();
-                        var dialogResult = ThirdLevelMenuButtonDialog.ShowDialog(title + dataItem.Name, dialogContent, isResizable: true, sizeToContent: System.Windows.SizeToContent.Manual, width: 955, height: 630);
+                        var dialogResult = ThirdLevelMenuButtonDialog.ShowDialog(title + dataItem.Name, dialogContent, sizeToContent: System.Windows.SizeToContent.Manual, width: 955, height: 630);
                         if (dialogResult == true)
                         {
                             RefreshList();
@@ -235,7 +235,7 @@ namespace MarketingPlatform.Client.Website
                     ThirdLevelMenuButtonDialog.Close(dialogContent, dialogResult);
                 };
                 ProductEditor.ScrollToTop();
-                var dialogResult = ThirdLevelMenuButtonDialog.ShowDialog("新增产品", dialogContent, isResizable: true, sizeToContent: System.Windows.SizeToContent.Manual, width: 955, height: 630, owner: this);
+                var dialogResult = ThirdLevelMenuButtonDialog.ShowDialog("新增产品", dialogContent, sizeToContent: System.Windows.SizeToContent.Manual, width: 955, height: 630, owner: this);
                 if (dialogResult == true)
                 {
                     RefreshList();
@@ -333,7 +333,7 @@ namespace MarketingPlatform.Client.Website
                 copyCountMax = _viewModel.LeftCount;
             }
             var dialog = new CopyTimes(copyCountMax);
-            var dialogResult = ThirdLevelMenuButtonDialog.ShowDialog("复制次数", dialog, isResizable: false, sizeToContent: System.Windows.SizeToContent.WidthAndHeight);
+            var dialogResult = ThirdLevelMenuButtonDialog.ShowDialog("复制次数", dialog, sizeToContent: System.Windows.SizeToContent.WidthAndHeight);
             if (dialogResult == true)
             {
                 ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, true);

@@ -216,10 +216,9 @@ namespace MarketingPlatform.Client.Website
 
             model.Auto = vm.IsAuto;
             model.MetaTitle = vm.Title;
-            // Keywords is read without a null check, so this line relies on vm.Keywords being set;
-            // only the keywords get the comma normalisation, the title and description go out as
+            // Only the keywords get the comma normalisation, the title and description go out as
             // typed.
-            model.MetaKeyword = vm.Keywords.GetKeywordsWithNormalizedComma();
+            model.MetaKeyword = BusinessHelper.GetKeywordsWithNormalizedComma(vm.Keywords);
             model.MetaDesc = vm.Description;
             
             return model;

@@ -40,7 +40,7 @@ namespace MarketingPlatform.Client.Website
             // Set before the background load starts, so a second Initialize during loading does
             // not start another load.
             _isInitialized = true;
-            ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this);
+            ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, true);
             // The site status is fetched on the custom scheduler and the continuation runs on the
             // scheduler captured here. Refresh must be called from the UI thread.
             Task.Factory.StartNew(() => Service.GetCurrentServiceSite(), CancellationToken.None, TaskCreationOptions.None,
@@ -109,7 +109,7 @@ namespace MarketingPlatform.Client.Website
         /// </summary>
         private void RefreshWebsite(Action completedCallback = null)
         {
-            ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this);
+            ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, true);
             Task.Factory.StartNew(() => Service.GetCurrentServiceSite(), CancellationToken.None, TaskCreationOptions.None,
                 CustomTaskScheduler.Current)
                 .ContinueWith(t =>

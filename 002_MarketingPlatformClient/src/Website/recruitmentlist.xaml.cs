@@ -1,4 +1,3 @@
-using Launcher;
 using MarketingPlatform.Client.Common;
 using MarketingPlatform.Client.Model;
 using MarketingPlatform.Client.Website;
