@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.RichTextBoxCommands;
 
 namespace MarketingPlatform.Client.Website
 {
