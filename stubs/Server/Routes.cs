@@ -169,7 +169,7 @@ namespace MarketingPlatform.Server
                 ["Rows"] = new JArray(Industries.Where(i => !string.IsNullOrEmpty(r["keywords"]) && ((string)i["Name"]).Contains(r["keywords"])).Select(i => IndustryPath((int)i["Id"])))
             }));
             Get("api/common/GetNodesByParentId", r => Ok(new JArray(Mine(r, "node")
-                .Where(n => (int)n["ParentId"] == r.Int("parentId") && (r["hasDisabled"] != "false" || (bool)n["State"]))
+                .Where(n => (int)n["ParentId"] == r.Int("parentId") && (!"false".Equals(r["hasDisabled"], StringComparison.OrdinalIgnoreCase) || (bool)n["State"]))
                 .Select(n => new JObject { ["Id"] = n["Id"], ["Text"] = n["NodeName"] }))));
             Get("api/common/checkfilterwords", r => Ok(new JObject { ["Status"] = 0, ["Keywords"] = Data["FilterWords"] }));
             Get("api/common/getclienthome", r =>
@@ -179,7 +179,7 @@ namespace MarketingPlatform.Server
                 int audit = (int)r.User["Audit"]["State"];
                 return Ok(new JObject
                 {
-                    ["Notices"] = Data["Notices"],
+                    ["Notices"] = new JArray(Data["Notices"].Select(n => new JObject((JObject)n) { ["Href"] = Absolute(r, (string)n["Href"]) })),
                     ["Services"] = new JArray(new JObject { ["Id"] = 1, ["Name"] = "网站服务", ["CountDay"] = IsBought(r) ? days : 0, ["UseDay"] = 0, ["IsOpen"] = IsBought(r) }),
                     ["Statistics"] = new JObject
                     {
@@ -382,7 +382,7 @@ namespace MarketingPlatform.Server
             });
             Post("api/site/banner/ToggleIsEnable", r => Toggle(r, "banner", r.Int("id"), "IsEnable"));
             Get("api/site/common/GetFirstNodes", r => Ok(new JArray(new[] { new JObject { ["Id"] = -1, ["Text"] = "全部" } }
-                .Concat(Mine(r, "node").Where(n => (int)n["ParentId"] == 0 && (r["hasDisabled"] != "False" || (bool)n["State"]))
+                .Concat(Mine(r, "node").Where(n => (int)n["ParentId"] == 0 && (!"false".Equals(r["hasDisabled"], StringComparison.OrdinalIgnoreCase) || (bool)n["State"]))
                 .Select(n => new JObject { ["Id"] = n["Id"], ["Text"] = n["NodeName"] })))));
             Get("api/site/getwebsiteindustrylist", r => Ok(Data["WebsiteIndustries"]));
             Get("api/site/ranking/refreshranking", r =>
@@ -503,7 +503,7 @@ namespace MarketingPlatform.Server
                     vs.Sum(v => (int)v["Views"]), vs.Select(v => (string)v["Ip"]).Distinct().Count(), vs.Select(v => (string)v["Ip"]).Distinct().Count(),
                     vs.Any() ? Math.Round(vs.Count(v => (int)v["Views"] == 1) * 100.0 / vs.Count(), 2) : 0);
                 var items = new JArray(new JArray(names.Select(n => new JArray(new JObject { ["name"] = n }))), new JArray(names.Select(n => figures(visits.Where(v => (string)v["Source"] == n)))));
-                var result = new JObject { ["items"] = items, ["sum"] = new JArray(figures(visits)) };
+                var result = new JObject { ["items"] = items, ["sum"] = new JArray { figures(visits) } };
                 return Ok(new JObject { ["body"] = new JObject { ["data"] = new JArray(new JObject { ["result"] = result }) } });
             });
 
