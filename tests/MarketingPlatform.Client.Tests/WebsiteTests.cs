@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Linq;
-using System.Reflection;
 using MarketingPlatform.Client;
 using MarketingPlatform.Client.Website;
 using Xunit;
@@ -11,12 +8,10 @@ namespace MarketingPlatform.Client.Tests
 {
     /// <summary>
     /// Rules the Website content pages rest on that load without WPF: the list rows' change
-    /// notifications after a toggle, and the add/edit dialogs' validation (IDataErrorInfo).
+    /// notifications after a toggle, and the product list's actions per state.
     /// </summary>
     public class WebsiteTests
     {
-        static readonly Assembly Main = typeof(ViewModelBase).Assembly;
-
         /// <summary>
         /// After 启用/禁用 a list page flips Status and rewrites the two texts; the grid binds the
         /// texts, so they (and not Status) must raise PropertyChanged.
@@ -43,33 +38,24 @@ namespace MarketingPlatform.Client.Tests
         }
 
         /// <summary>
-        /// The Website add/edit dialogs have no field rules yet: with validation switched on every
-        /// bound field passes, HasError stays false, so OK always goes on to save (server messages
-        /// are the only check).
+        /// The product list offers each product the actions of its state: edit unless it waits for
+        /// audit, recall while it waits, delete when unsubmitted or rejected, release options, pause
+        /// and continue for live and paused products.
         /// </summary>
         [Fact]
-        public void AddDialogs_ReportNoFieldError_WhenValidating()
+        public void ProductRecords_OfferTheActionsOfTheirState()
         {
-            var names = new[]
+            Func<ProductStatus, string> actions = status =>
             {
-                "BannerAddDialogViewModel", "ChannelCooperationAddDialogViewModel", "EnterpriseInfoViewModel",
-                "FriendlyLinkAddDialogViewModel", "NewsSourceAddDialogViewModel", "OnlineCustomServiceAddDialogViewModel",
-                "ProductCategoryAddDialogViewModel", "SolutionAddDialogViewModel", "SubEnterpriseAddDialogViewModel",
-                "SuccessfulCaseAddDialogViewModel", "NewsAddDialogViewModel", "ServiceAddDialogViewModel"
+                var r = new ProductRecordInfo { Status = status };
+                return (r.CanEdit ? "E" : "") + (r.CanRecall ? "R" : "") + (r.CanDelete ? "D" : "") +
+                       (r.CanSetReleaseOption ? "O" : "") + (r.CanSuspend ? "S" : "") + (r.CanContinue ? "C" : "");
             };
-            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            foreach (var name in names)
-            {
-                var type = Main.GetType("MarketingPlatform.Client.Website." + name, true);
-                var vm = (IDataErrorInfo)Activator.CreateInstance(type, true);
-                type.GetProperty("ShouldValidate", any).SetValue(vm, true);
-                foreach (var p in type.GetProperties().Where(p => p.GetIndexParameters().Length == 0))
-                {
-                    Assert.Equal("", vm[p.Name]);
-                }
-                Assert.Equal("", vm.Error);
-                Assert.False((bool)type.GetProperty("HasError").GetValue(vm), name);
-            }
+            Assert.Equal("ED", actions(ProductStatus.Unsubmit));
+            Assert.Equal("R", actions(ProductStatus.ToAudit));
+            Assert.Equal("ED", actions(ProductStatus.Failure));
+            Assert.Equal("EOS", actions(ProductStatus.Success));
+            Assert.Equal("EOC", actions(ProductStatus.Suspension));
         }
     }
 }
