@@ -142,11 +142,10 @@ namespace MarketingPlatform.Client.Tests
         public void SuggestionsAndUploadsNeedNoLogin()
         {
             HttpClientHelper.LastToken = null;
-            string baidu = HttpClientHelper.GetResponse(HttpClientHelper.PrefixUrl + "suggest/baidu?wd=泵阀");
-            Assert.StartsWith("(", baidu);
-            Assert.Contains("泵阀厂家", JObject.Parse(baidu.Trim('(', ')'))["s"].Select(s => (string)s));
-            string sogou = HttpClientHelper.GetResponse(HttpClientHelper.PrefixUrl + "suggest/sogou?key=轴承");
-            Assert.Contains("深沟球轴承", JArray.Parse(sogou.Substring(sogou.IndexOf('(') + 1, sogou.LastIndexOf(',') - sogou.IndexOf('(') - 1))[1].Select(s => (string)s));
+            // The keyword search dialog's suggestions, through the client's own four parsers.
+            var suggestions = BusinessHelper.GetSuggestion("泵阀", false);
+            Assert.Equal(new[] { "不锈钢泵阀", "泵阀", "泵阀价格", "泵阀厂家" }.OrderBy(s => s), suggestions.OrderBy(s => s));
+            Assert.Equal("不锈钢泵阀", suggestions.Last());
 
             _server.Register();
             var bytes = new byte[] { 1, 2, 3 };
