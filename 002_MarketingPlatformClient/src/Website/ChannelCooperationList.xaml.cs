@@ -15,6 +15,8 @@ namespace MarketingPlatform.Client.Website {
         public ChannelCooperationList() {
             InitializeComponent();
             DataContext = _viewModel = new ChannelCooperationListViewModel();
+            // Hooked after the DataContext, so the binding's first selection does not load the list.
+            ComboboxChannelCooperationStatus.SelectionChanged += ComboBox_SelectionChanged;
             _workerList = new BackgroundWorker();
             _workerList.DoWork += _workerList_DoWork;
             _workerList.RunWorkerCompleted += _workerList_RunWorkerCompleted;

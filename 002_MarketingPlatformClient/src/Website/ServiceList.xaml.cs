@@ -23,6 +23,8 @@ namespace MarketingPlatform.Client.Website
         {
             InitializeComponent();
             this.DataContext = _viewModel = new ServiceListViewModel();
+            // Hooked after the DataContext, so the binding's first selection does not load the list.
+            ComboboxServiceStatus.SelectionChanged += ComboBox_SelectionChanged;
 
             _workerList = new BackgroundWorker();
             _workerList.DoWork += _workerList_DoWork;

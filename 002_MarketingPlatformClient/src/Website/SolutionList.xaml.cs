@@ -23,6 +23,8 @@ namespace MarketingPlatform.Client.Website
             // The same view model instance is both the DataContext and the source the worker reads
             // from, so UI selections reach the query.
             this.DataContext = _viewModel = new SolutionListViewModel();
+            // Hooked after the DataContext, so the binding's first selection does not load the list.
+            ComboboxSolutionStatus.SelectionChanged += ComboBox_SelectionChanged;
             _workerList = new BackgroundWorker();
             _workerList.DoWork += _workerList_DoWork;
             _workerList.RunWorkerCompleted += _workerList_RunWorkerCompleted;

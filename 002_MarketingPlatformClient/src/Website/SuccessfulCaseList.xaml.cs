@@ -26,6 +26,8 @@ namespace MarketingPlatform.Client.Website
         {
             InitializeComponent();
             DataContext = _viewModel = new SuccessfulCaseListViewModel();
+            // Hooked after the DataContext, so the binding's first selection does not load the list.
+            ComboboxSuccessfulCaseStatus.SelectionChanged += ComboBox_SelectionChanged;
 
             //load data
             _workerList = new BackgroundWorker();

@@ -25,6 +25,8 @@ namespace MarketingPlatform.Client.Website
             InitializeComponent();
 
             this.DataContext = _viewModel = new NewsListViewModel();
+            // Hooked after the DataContext, so the binding's first selection does not load the list.
+            ComboboxNewsStatus.SelectionChanged += ComboBox_SelectionChanged;
 
             _workerList = new BackgroundWorker();
             _workerList.DoWork += _workerList_DoWork;
