@@ -74,6 +74,7 @@ namespace MarketingPlatform.Client.Website
                     ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, true);
                     _loadingWorker.RunWorkerAsync();
                 }
+                RefreshSubEnterpriseList();
             }
         }
 
