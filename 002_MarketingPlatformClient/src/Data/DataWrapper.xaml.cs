@@ -52,6 +52,17 @@ namespace MarketingPlatform.Client.Data
             TaskScheduler.FromCurrentSynchronizationContext());
         }
 
+        /// <summary>
+        /// The ranking log is a window of its own, opened over the dimmed main window.
+        /// </summary>
+        private void BtnWebsiteRanking_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Home.WebsiteRankingDialog { Owner = Application.Current.MainWindow };
+            ThirdLevelMenuButtonDialog.SetDialogMaskVisible(this, true);
+            dialog.ShowDialog();
+            ThirdLevelMenuButtonDialog.SetDialogMaskVisible(this, false);
+        }
+
         public void Initialize(object data = null)
         {
             if (!this._isInitialized)
