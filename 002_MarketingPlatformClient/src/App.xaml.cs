@@ -101,7 +101,7 @@ namespace MarketingPlatform.Client
         /// </summary>
         public void Logout()
         {
-            HttpClientHelper.LastToken = null;
+            HttpClientHelper.LastToken = "";
             MainWindow.Hide();
             Launcher.CurrentWindow = Launcher.LoginWindow;
             Launcher.LoginWindow.Show();
