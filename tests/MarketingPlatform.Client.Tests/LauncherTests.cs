@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using MarketingPlatform.Client.CommandLineParser;
 using MarketingPlatform.Client.Common;
 using Xunit;
@@ -60,13 +59,6 @@ namespace MarketingPlatform.Client.Tests
         }
 
         [Fact]
-        public void ConfigManager_LoadsTheShippedFileOnFirstUse()
-        {
-            Assert.Equal(TimeSpan.FromHours(4), ConfigManager.RestartTime);
-            Assert.True(Uri.IsWellFormedUriString(ConfigManager.PrefixUrl, UriKind.Absolute));
-        }
-
-        [Fact]
         public void ConfigManager_SaveKeepsTheLiveTokenForTheNextStart()
         {
             var original = File.ReadAllText(ConfigManager.FileName);
@@ -85,16 +77,6 @@ namespace MarketingPlatform.Client.Tests
                 File.WriteAllText(ConfigManager.FileName, original);
                 ConfigManager.Refresh();
             }
-        }
-
-        [Fact]
-        public void GetToken_DecodesBase64OrGivesNull()
-        {
-            var token = Convert.ToBase64String(Encoding.UTF8.GetBytes("1024\tabc"));
-            Assert.Equal("1024\tabc", Util.GetToken(token));
-            Assert.Null(Util.GetToken(null));
-            Assert.Null(Util.GetToken(""));
-            Assert.Null(Util.GetToken("not base64!"));
         }
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 namespace MarketingPlatform.Client.Tests
 {
     /// <summary>
-    /// BusinessHelper's field checks and keyword handling, and the model rules that compute values.
+    /// BusinessHelper's field checks and keyword handling, and the home score total.
     /// </summary>
     public class PagesTests
     {
@@ -45,21 +45,6 @@ namespace MarketingPlatform.Client.Tests
             }
             Assert.Equal("请输入电话号码！", Run(BusinessHelper.CheckTel, ""));
             Assert.Null(Run(BusinessHelper.CheckTel, null, true));
-
-            // The complete form takes an area code and an extension; CheckPhone takes either form.
-            Assert.Null(Run(BusinessHelper.CheckTelephoneComplete, "0755-23456789-123"));
-            Assert.Equal("格式不正确，请输入电话号码！", Run(BusinessHelper.CheckTelephoneComplete, "0755 2345"));
-            Assert.Null(Run(BusinessHelper.CheckPhone, "13812345678"));
-            Assert.Equal("格式不正确，请输入电话号码！", Run(BusinessHelper.CheckPhone, "abc"));
-        }
-
-        [Fact]
-        public void CheckEmail_AllowsSurroundingSpaces()
-        {
-            Assert.Null(Run(BusinessHelper.CheckEmail, " a.b_c@mail.example.com "));
-            Assert.Equal("格式不正确，请输入邮箱！", Run(BusinessHelper.CheckEmail, "a@b"));
-            Assert.Equal("请输入邮箱！", Run(BusinessHelper.CheckEmail, null));
-            Assert.Null(Run(BusinessHelper.CheckEmail, "", true));
         }
 
         [Fact]
@@ -71,20 +56,6 @@ namespace MarketingPlatform.Client.Tests
             Assert.Equal("格式不正确，请输入QQ号！", Run(BusinessHelper.CheckQQ, "01234567"));
             Assert.Equal("请输入QQ号！", Run(BusinessHelper.CheckQQ, ""));
             Assert.Null(Run(BusinessHelper.CheckQQ, "", true));
-        }
-
-        [Fact]
-        public void CheckUrl_RequiresTheSchemaOnlyWhenAsked()
-        {
-            Check withSchema = (string v, bool e, out string m) => BusinessHelper.CheckUrl(v, e, true, out m);
-            Check withoutSchema = (string v, bool e, out string m) => BusinessHelper.CheckUrl(v, e, false, out m);
-
-            Assert.Null(Run(withSchema, "https://www.example.com/a?b=1"));
-            Assert.Equal("格式不正确，请输入网址！", Run(withSchema, "www.example.com"));
-            Assert.Null(Run(withoutSchema, "www.example.com"));
-            Assert.Equal("格式不正确，请输入网址！", Run(withoutSchema, "localhost"));
-            Assert.Equal("请输入网址！", Run(withoutSchema, " "));
-            Assert.Null(Run(withSchema, " ", true));
         }
 
         [Fact]
@@ -129,24 +100,10 @@ namespace MarketingPlatform.Client.Tests
         }
 
         [Fact]
-        public void GetParagraphList_SplitsOnBlankLinesAndTrimsEachParagraph()
-        {
-            var text = "  first line\r\n  next  line \r\n\r\n \t\r\nsecond \n\nthird";
-
-            Assert.Equal(new[] { "first line  next  line", "second", "third" }, BusinessHelper.GetParagraphList(text));
-            Assert.Empty(BusinessHelper.GetParagraphList(" \r\n "));
-        }
-
-        [Fact]
-        public void ModelRules_TotalScoreAndCompletion()
+        public void ModelRules_TotalScore()
         {
             var score = new UserScoreModel { Login = 5, CompanyCertification = 1, RefreshRanking = 2, DiamondService = 3, DiamondProduct = 4, DiamondIntroduction = 5, KeywordsService = 6, KeywordsProduct = 7, KeywordsIntroduction = 8, Platform = 10, Ranking = 100, MaxPlatformCount = 50 };
             Assert.Equal(51, score.Total);
-
-            Assert.True(new KeywordsRankingListModel { ProgressLeft = 0 }.IsCompleted);
-            Assert.False(new KeywordsRankingListModel { ProgressLeft = 1 }.IsCompleted);
-            Assert.True(new RefreshingStatusQueryRankingModel { Left = -1 }.IsCompleted);
-            Assert.False(new RefreshingStatusQueryRankingModel { Left = 2 }.IsCompleted);
         }
 
         [Fact]

@@ -49,16 +49,13 @@ namespace MarketingPlatform.Client.Tests
                 return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLowerInvariant();
         }
 
-        /// <summary>Registers a new mobile (signed in afterwards); returns its user id.</summary>
-        public int Register(string password = "secret1", bool bought = false)
+        /// <summary>Registers a new mobile with the password "secret1"; returns the mobile.</summary>
+        public string Register()
         {
             string mobile = "139" + new Random().Next(10000000, 99999999);
             Get("api/user/auth/regsms", "mobile", mobile);
-            Post("api/user/auth/reg", "mobile", mobile, "code", Host.GetCheckCode(mobile), "password", Util.EncryptString(password));
-            int id = Host.FindUserId(mobile);
-            if (bought)
-                Host.MarkServiceBought(id);
-            return id;
+            Post("api/user/auth/reg", "mobile", mobile, "code", Host.GetCheckCode(mobile), "password", Util.EncryptString("secret1"));
+            return mobile;
         }
 
         public static BaseModel<JToken> Get(string url, params string[] pairs)
