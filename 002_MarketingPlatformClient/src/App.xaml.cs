@@ -83,7 +83,8 @@ namespace MarketingPlatform.Client
         }
 
         /// <summary>
-        /// After a login: the new user's data, then the main window on its home tab.
+        /// After a login: the new user's data, then the main window on its home tab; after a timed restart (/r)
+        /// the window stays hidden until the tray asks for it.
         /// </summary>
         public void ShowMainWindow()
         {
@@ -91,8 +92,11 @@ namespace MarketingPlatform.Client
             BaseModel_CurrentServiceSiteModel = null;
             RefreshUserInfo();
             Launcher.CurrentWindow = MainWindow;
-            MainWindow.Show();
-            MainWindow.Activate();
+            if (!Launcher.ShouldHideForRestart)
+            {
+                MainWindow.Show();
+                MainWindow.Activate();
+            }
             MarketingPlatform.Client.MainWindow.Current.ShowHome();
         }
 
