@@ -158,6 +158,8 @@ namespace MarketingPlatform.Server
         void AddCommonRoutes()
         {
             Get("api/common/getupdateassemblies", r => Ok(new JArray()), true);
+            Post("api/common/reportinfo", r => AddReport(r, "info"), true);
+            Post("api/common/reportexception", r => AddReport(r, "exception"), true);
             Get("api/common/getuserinfo", r => Ok(new JObject { ["Audit"] = r.User["Audit"], ["UserInfo"] = r.User["UserInfo"], ["CompanyInfo"] = r.User["CompanyInfo"] }));
             Get("api/common/getindustrychildrenbyid", r =>
             {
@@ -227,6 +229,18 @@ namespace MarketingPlatform.Server
         static RawReply Text(string text)
         {
             return new RawReply { ContentType = "text/javascript; charset=utf-8", Bytes = Encoding.UTF8.GetBytes(text) };
+        }
+
+        /// <summary>A client report (the timer's info, an exception's details): printed on the console, kept in Reports.</summary>
+        object AddReport(Request r, string kind)
+        {
+            var report = new JObject { ["Time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), ["Kind"] = kind, ["UserId"] = r.UserId };
+            foreach (var name in new[] { "DeviceId", "DeviceType", "ClientVersion", "AgentId" })
+                report[name] = r.Headers[name];
+            report["Details"] = r["details"];
+            ((JArray)Data["Reports"]).Add(report);
+            Console.WriteLine("Report: {0}", report.ToString(Newtonsoft.Json.Formatting.None));
+            return Ok();
         }
 
         // ---- api/product and the product part of api/site ----

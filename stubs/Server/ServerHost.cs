@@ -29,6 +29,7 @@ namespace MarketingPlatform.Server
         public JObject User;
         public string Token;
         public string NewToken;
+        public System.Collections.Specialized.NameValueCollection Headers;
         public Dictionary<string, string> Args = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public int UserId { get { return User == null ? 0 : (int)User["Id"]; } }
@@ -170,7 +171,7 @@ namespace MarketingPlatform.Server
             var request = context.Request;
             var response = context.Response;
             object reply;
-            var r = new Request { Verb = request.HttpMethod.ToUpperInvariant() };
+            var r = new Request { Verb = request.HttpMethod.ToUpperInvariant(), Headers = request.Headers };
             try
             {
                 string raw = request.RawUrl;
