@@ -157,7 +157,7 @@ namespace MarketingPlatform.Client.Website
 
         private void Reset()
         {
-            this.SetViewModel(new Model.WebsiteBannerModel());
+            this.SetViewModel(new Model.WebsiteBannerModel() { IsEnable = true });
         }
 
         private void SetViewModel(Model.WebsiteBannerModel model)
