@@ -266,7 +266,7 @@ namespace MarketingPlatform.Client.Seo
 
                 if (_records.Count == 0)
                 {
-                    ThirdLevelMenuButtonDialog.ShowMessage(this, "没有找到关键词！", autoClose: false);
+                    ThirdLevelMenuButtonDialog.ShowMessage(this, "没有找到关键词！", autoClose: true);
                 }
 
                 SyncRecordsDisplay();
@@ -451,7 +451,7 @@ namespace MarketingPlatform.Client.Seo
                 }
                 catch (Exception)
                 {
-                    ThirdLevelMenuButtonDialog.ShowMessage(this, "批量查询失败！", autoClose: false);
+                    ThirdLevelMenuButtonDialog.ShowMessage(this, "批量查询失败！", autoClose: true);
                 }
             }
             ThirdLevelMenuButtonDialog.SetDialogMaskVisible(this, false);
@@ -465,7 +465,7 @@ namespace MarketingPlatform.Client.Seo
         {
             if (_records.Count == 0)
             {
-                ThirdLevelMenuButtonDialog.ShowMessage(this, "当前无记录！", autoClose: false);
+                ThirdLevelMenuButtonDialog.ShowMessage(this, "当前无记录！", autoClose: true);
                 return;
             }
 
