@@ -1,4 +1,4 @@
-// Stand-in written for this client (only what it uses): uploads an image to the client's server (PROTOCOL.md, "Image upload").
+// Stand-in written for this client (only what it uses): uploads an image to the client's server.
 using System;
 using System.Collections.Generic;
 using System.IO;
