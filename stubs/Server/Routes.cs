@@ -482,6 +482,9 @@ namespace MarketingPlatform.Server
 
             Get("api/columnset/getlist", r => Ok(Page(r, Filter(r, Mine(r, "node").Where(n => (int)n["ParentId"] != 0), "ParentId"), n => Row(r, n))));
             Post("api/columnset/disorena/{id}", r => Toggle(r, "node", r.Id));
+            Get("api/columnset/getmodule", r => Ok(Data["Modules"]));
+            Get("api/columnset/getdetail/{id}", r => Find(r, "node", r.Id) is JObject n ? Ok(Detail(r, n)) : NotFound);
+            Post("api/columnset/addoredit", r => Store(r, "node", Form(r, "Id", "ParentId", "NodeName", "ModuleId", "State")) == null ? NotFound : Ok());
         }
 
         // ---- api/flow, api/keyword, api/seo ----

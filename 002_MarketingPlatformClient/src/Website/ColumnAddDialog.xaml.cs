@@ -88,7 +88,8 @@ namespace MarketingPlatform.Client.Website
         }
 
         /// <summary>
-        /// Fills a dropdown list; false (after the message) when the request failed.
+        /// Fills a dropdown list, leaving out the "全部" entry (Id -1) that the first-level column list starts
+        /// with; false (after the message) when the request failed.
         /// </summary>
         private bool Fill(ObservableCollection<WebsiteColumnRecordModel> list, BaseModel<WebsiteColumnRecordModel[]> result)
         {
@@ -99,7 +100,7 @@ namespace MarketingPlatform.Client.Website
                 return false;
             }
             list.Clear();
-            foreach (var item in result.Result)
+            foreach (var item in result.Result.Where(i => i.Id != -1))
                 list.Add(item);
             return true;
         }
