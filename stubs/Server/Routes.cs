@@ -171,6 +171,8 @@ namespace MarketingPlatform.Server
             Get("api/common/GetNodesByParentId", r => Ok(new JArray(Mine(r, "node")
                 .Where(n => (int)n["ParentId"] == r.Int("parentId") && (!"false".Equals(r["hasDisabled"], StringComparison.OrdinalIgnoreCase) || (bool)n["State"]))
                 .Select(n => new JObject { ["Id"] = n["Id"], ["Text"] = n["NodeName"] }))));
+            Get("api/common/getprovinces", r => Ok(CodeNames(Data["Recruitment"]["Areas"])));
+            Get("api/common/getcities", r => Ok(CodeNames(Data["Recruitment"]["Areas"].Where(a => (string)a["Code"] == r["provinceCode"]).SelectMany(a => a["Children"]))));
             Get("api/common/checkfilterwords", r => Ok(new JObject { ["Status"] = 0, ["Keywords"] = Data["FilterWords"] }));
             Get("api/common/getclienthome", r =>
             {
@@ -217,6 +219,13 @@ namespace MarketingPlatform.Server
                 Bytes = Encoding.GetEncoding("GB2312").GetBytes(new JObject { ["query"] = r["word"], ["result"] = new JArray(Suggest(r["word"]).Select(s => new JObject { ["word"] = s })) }.ToString(Newtonsoft.Json.Formatting.None))
             }, true);
             Get("suggest/taobao", r => Text(new JObject { ["result"] = new JArray(Suggest(r["q"]).Select((s, i) => new JArray(s, (100 - i).ToString()))) }.ToString(Newtonsoft.Json.Formatting.None)), true);
+        }
+
+        /// <summary>ArrayModel&lt;CodeNamePair&gt; of areas (Code, Text as Name).</summary>
+        static JObject CodeNames(IEnumerable<JToken> areas)
+        {
+            var rows = areas.Select(a => new JObject { ["Code"] = a["Code"], ["Name"] = a["Text"] }).ToList();
+            return new JObject { ["Total"] = rows.Count, ["Rows"] = new JArray(rows) };
         }
 
         JArray Suggest(string keywords)
