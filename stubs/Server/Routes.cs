@@ -414,7 +414,7 @@ namespace MarketingPlatform.Server
                 var page = Page(r, ranks.Where(k => seType == 0 || (int)k["SeType"] == seType), k => new JObject
                 {
                     ["Id"] = ranks.IndexOf(k) + 1, ["Keyword"] = k["Keyword"], ["SeType"] = k["SeType"], ["PageNumber"] = k["Page"], ["Url"] = k["Url"],
-                    ["SearchUrl"] = k["Url"], ["SeResultCount"] = k["SeResultCount"], ["CreateTime"] = r.User["RankingRefreshed"]
+                    ["SearchUrl"] = SearchUrls[(int)k["SeType"]] + Uri.EscapeDataString((string)k["Keyword"]), ["SeResultCount"] = k["SeResultCount"], ["CreateTime"] = r.User["RankingRefreshed"]
                 });
                 page["HasRefreshed"] = ((string)r.User["RankingRefreshed"]).StartsWith(DateTime.Now.ToString("yyyy-MM-dd"));
                 page["ProgressTotal"] = ranks.Count;
@@ -433,6 +433,9 @@ namespace MarketingPlatform.Server
                 return Ok(page);
             });
         }
+
+        /// <summary>Each engine's search address for a keyword, by SeType: 1 Baidu, 2 its mobile, 3 360, 4 its mobile, 5 Sogou, 6 its mobile.</summary>
+        static readonly string[] SearchUrls = { "", "https://www.baidu.com/s?wd=", "https://wap.baidu.com/s?word=", "http://www.so.com/s?q=", "http://m.so.com/s?q=", "https://www.sogou.com/web?query=", "https://wap.sogou.com/web/searchList.jsp?keyword=" };
 
         /// <summary>The user's site: domain, else the enterprise or company website.</summary>
         static string UserSite(Request r)
