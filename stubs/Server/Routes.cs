@@ -106,6 +106,7 @@ namespace MarketingPlatform.Server
                 company["Introduce"] = r["introduce"];
                 // Audit states (UserStatus): 0 Draft, 1 ToAudit, 2 Failure, 3 Success, 4 FilesFailure.
                 u["Audit"] = new JObject { ["State"] = draft ? 0 : 1, ["StateDesc"] = draft ? "草稿" : "待审核", ["StateMsg"] = "" };
+                u["SubmitTime"] = Now();
                 return Ok();
             });
             Get("api/user/center/checkuser", r => (int)r.User["Audit"]["State"] == 0 ? Fail(18, "请先完善并提交企业信息") : Ok());
@@ -285,7 +286,11 @@ namespace MarketingPlatform.Server
                     return Fail(1011, "您当前的产品数量已达到服务版本的最大值");
                 values.Remove("Audit");
                 if (old == null || (int)old["State"] < 3)
+                {
                     values["State"] = (int?)values["Flag"] == 1 ? 1 : 0;
+                    values["SubmitTime"] = Now();
+                    values["Audit"] = null;
+                }
                 var p = Store(r, "product", values);
                 return p == null ? NotFound : Ok(p["Id"]);
             });
@@ -330,6 +335,28 @@ namespace MarketingPlatform.Server
                 var json = r.Json;
                 return Store(r, "product", new JObject { ["Id"] = json["ProId"], ["Keywords"] = json["Keywords"] ?? new JArray() }) == null ? NotFound : Ok();
             });
+        }
+
+        static string Now(int seconds = 0)
+        {
+            return DateTime.Now.AddSeconds(seconds).ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        /// <summary>
+        /// The platform's review, done before each request: a product or company profile submitted AuditSeconds
+        /// ago or more passes (推广中, certified); a product with a FilterWords word in a keyword fails instead.
+        /// </summary>
+        void Review()
+        {
+            string due = Now(-(int)Data["AuditSeconds"]);
+            foreach (JObject p in Family("product").Where(p => (int)p["State"] == 1 && string.CompareOrdinal((string)p["SubmitTime"], due) <= 0))
+            {
+                string word = Data["FilterWords"].Select(w => (string)w).FirstOrDefault(w => (p["Keywords"] ?? new JArray()).Any(k => ((string)k ?? "").Contains(w)));
+                p["State"] = word == null ? 3 : 2;
+                p["Audit"] = new JObject { ["State"] = p["State"], ["StateDesc"] = ProductStates[(int)p["State"]], ["StateMsg"] = word == null ? "" : "关键词含有禁用词：" + word };
+            }
+            foreach (JObject u in Data["Users"].Where(u => (int)u["Audit"]["State"] == 1 && string.CompareOrdinal((string)u["SubmitTime"], due) <= 0))
+                u["Audit"] = new JObject { ["State"] = 3, ["StateDesc"] = "已认证", ["StateMsg"] = "" };
         }
 
         object MoveProduct(Request r, int from, int to)

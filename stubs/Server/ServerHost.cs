@@ -190,6 +190,7 @@ namespace MarketingPlatform.Server
                 {
                     r.Token = TokenOf(request.Headers["Cookie"]);
                     r.User = FindUserByToken(r.Token);
+                    Review();
                     reply = Dispatch(r);
                     if (r.Verb == "POST" || r.NewToken != null)
                         Save();
