@@ -179,7 +179,9 @@ namespace MarketingPlatform.Server
             {
                 var products = Mine(r, "product").ToList();
                 int days = (int)Data["ServiceDays"];
-                int audit = (int)r.User["Audit"]["State"];
+                var score = UserScore(r);
+                var totals = Data["Users"].Select(u => ScoreTotal(UserScore(new Request { User = (JObject)u }))).ToList();
+                score["Ranking"] = totals.Count(t => t < ScoreTotal(score)) * 100 / totals.Count;
                 return Ok(new JObject
                 {
                     ["Notices"] = new JArray(Data["Notices"].Select(n => new JObject((JObject)n) { ["Href"] = Absolute(r, (string)n["Href"]) })),
@@ -192,14 +194,7 @@ namespace MarketingPlatform.Server
                         ["VisitorCount"] = Data["Visits"].Count()
                     },
                     ["OnlineService"] = Data["OnlineService"],
-                    ["UserScore"] = new JObject
-                    {
-                        ["Login"] = 10, ["HasLogin"] = true,
-                        ["CompanyCertification"] = audit == 3 ? 50 : 0,
-                        ["KeywordsProduct"] = Math.Min(products.Count, 10) * 10, ["MaxKeywordsProductCount"] = 10,
-                        ["KeywordsIntroduction"] = Math.Min(Mine(r, "intro").Count(), 10) * 5, ["MaxKeywordsIntroductionCount"] = 10,
-                        ["RefreshRanking"] = (string)r.User["RankingRefreshed"] != "" ? 20 : 0, ["HasRefreshed"] = (string)r.User["RankingRefreshed"] != ""
-                    },
+                    ["UserScore"] = score,
                     ["SysParam"] = Data["SysParam"]
                 });
             });
@@ -227,6 +222,25 @@ namespace MarketingPlatform.Server
         {
             var rows = areas.Select(a => new JObject { ["Code"] = a["Code"], ["Name"] = a["Text"] }).ToList();
             return new JObject { ["Total"] = rows.Count, ["Rows"] = new JArray(rows) };
+        }
+
+        /// <summary>The user's score items; each Max… is the most its item can score (10 products of 10, 10 introductions of 5).</summary>
+        JObject UserScore(Request r)
+        {
+            return new JObject
+            {
+                ["Login"] = 10, ["HasLogin"] = true,
+                ["CompanyCertification"] = (int)r.User["Audit"]["State"] == 3 ? 50 : 0,
+                ["KeywordsProduct"] = Math.Min(Mine(r, "product").Count(), 10) * 10, ["MaxKeywordsProductCount"] = 100,
+                ["KeywordsIntroduction"] = Math.Min(Mine(r, "intro").Count(), 10) * 5, ["MaxKeywordsIntroductionCount"] = 50,
+                ["RefreshRanking"] = (string)r.User["RankingRefreshed"] != "" ? 20 : 0, ["HasRefreshed"] = (string)r.User["RankingRefreshed"] != ""
+            };
+        }
+
+        /// <summary>The sum that UserScoreModel.Total makes of these items.</summary>
+        static int ScoreTotal(JObject score)
+        {
+            return new[] { "Login", "CompanyCertification", "KeywordsProduct", "KeywordsIntroduction", "RefreshRanking" }.Sum(k => (int)score[k]);
         }
 
         JArray Suggest(string keywords)
