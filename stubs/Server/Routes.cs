@@ -193,11 +193,14 @@ namespace MarketingPlatform.Server
                         ["InfoCount"] = Mine(r, "news").Count(),
                         ["VisitorCount"] = Data["Visits"].Count()
                     },
-                    ["OnlineService"] = Data["OnlineService"],
+                    ["OnlineService"] = new JObject((JObject)Data["OnlineService"]) { ["WxImg"] = Absolute(r, (string)Data["OnlineService"]["WxImg"]) },
                     ["UserScore"] = score,
                     ["SysParam"] = Data["SysParam"]
                 });
             });
+            Get("pages/notice/{id}", r => TitlePage(Data["Notices"].FirstOrDefault(n => (int)n["Id"] == r.Id), "Text"), true);
+            Get("pages/template/{id}", r => TitlePage(Data["Templates"].FirstOrDefault(t => (int)t["Id"] == r.Id), "Title"), true);
+            Get("images/blank.png", r => new RawReply { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) }, true);
             Post("api/common/uploadimage", r => Ok(SaveUpload(r, r["name"], Convert.FromBase64String(r["data"] ?? ""))));
             Get("api/woms/getwebsitetemplatelist", r => Ok(Page(r, Data["Templates"].Cast<JObject>().Where(t => r.Int("industry") == 0 || (int)t["IndustryId"] == r.Int("industry")), t =>
             {
@@ -241,6 +244,18 @@ namespace MarketingPlatform.Server
         static int ScoreTotal(JObject score)
         {
             return new[] { "Login", "CompanyCertification", "KeywordsProduct", "KeywordsIntroduction", "RefreshRanking" }.Sum(k => (int)score[k]);
+        }
+
+        /// <summary>A 1x1 blank PNG: the template thumbnails and the WeChat QR.</summary>
+        const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
+
+        /// <summary>A page made from a stored record's title (a notice, a template preview); 404 when there is none.</summary>
+        static RawReply TitlePage(JToken record, string titleField)
+        {
+            if (record == null)
+                return new RawReply { Status = 404, ContentType = "text/plain", Bytes = Encoding.UTF8.GetBytes("not found") };
+            string title = System.Net.WebUtility.HtmlEncode((string)record[titleField]);
+            return new RawReply { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + title + "</title></head><body><h1>" + title + "</h1></body></html>") };
         }
 
         JArray Suggest(string keywords)
