@@ -106,6 +106,7 @@ namespace MarketingPlatform.Server
                 company["Introduce"] = r["introduce"];
                 // Audit states (UserStatus): 0 Draft, 1 ToAudit, 2 Failure, 3 Success, 4 FilesFailure.
                 u["Audit"] = new JObject { ["State"] = draft ? 0 : 1, ["StateDesc"] = draft ? "草稿" : "待审核", ["StateMsg"] = "" };
+                u["SubmitTime"] = Now();
                 return Ok();
             });
             Get("api/user/center/checkuser", r => (int)r.User["Audit"]["State"] == 0 ? Fail(18, "请先完善并提交企业信息") : Ok());
@@ -173,12 +174,16 @@ namespace MarketingPlatform.Server
             Get("api/common/GetNodesByParentId", r => Ok(new JArray(Mine(r, "node")
                 .Where(n => (int)n["ParentId"] == r.Int("parentId") && (!"false".Equals(r["hasDisabled"], StringComparison.OrdinalIgnoreCase) || (bool)n["State"]))
                 .Select(n => new JObject { ["Id"] = n["Id"], ["Text"] = n["NodeName"] }))));
+            Get("api/common/getprovinces", r => Ok(CodeNames(Data["Recruitment"]["Areas"])));
+            Get("api/common/getcities", r => Ok(CodeNames(Data["Recruitment"]["Areas"].Where(a => (string)a["Code"] == r["provinceCode"]).SelectMany(a => a["Children"]))));
             Get("api/common/checkfilterwords", r => Ok(new JObject { ["Status"] = 0, ["Keywords"] = Data["FilterWords"] }));
             Get("api/common/getclienthome", r =>
             {
                 var products = Mine(r, "product").ToList();
                 int days = (int)Data["ServiceDays"];
-                int audit = (int)r.User["Audit"]["State"];
+                var score = UserScore(r);
+                var totals = Data["Users"].Select(u => ScoreTotal(UserScore(new Request { User = (JObject)u }))).ToList();
+                score["Ranking"] = totals.Count(t => t < ScoreTotal(score)) * 100 / totals.Count;
                 return Ok(new JObject
                 {
                     ["Notices"] = new JArray(Data["Notices"].Select(n => new JObject((JObject)n) { ["Href"] = Absolute(r, (string)n["Href"]) })),
@@ -190,18 +195,14 @@ namespace MarketingPlatform.Server
                         ["InfoCount"] = Mine(r, "news").Count(),
                         ["VisitorCount"] = Data["Visits"].Count()
                     },
-                    ["OnlineService"] = Data["OnlineService"],
-                    ["UserScore"] = new JObject
-                    {
-                        ["Login"] = 10, ["HasLogin"] = true,
-                        ["CompanyCertification"] = audit == 3 ? 50 : 0,
-                        ["KeywordsProduct"] = Math.Min(products.Count, 10) * 10, ["MaxKeywordsProductCount"] = 10,
-                        ["KeywordsIntroduction"] = Math.Min(Mine(r, "intro").Count(), 10) * 5, ["MaxKeywordsIntroductionCount"] = 10,
-                        ["RefreshRanking"] = (string)r.User["RankingRefreshed"] != "" ? 20 : 0, ["HasRefreshed"] = (string)r.User["RankingRefreshed"] != ""
-                    },
+                    ["OnlineService"] = new JObject((JObject)Data["OnlineService"]) { ["WxImg"] = Absolute(r, (string)Data["OnlineService"]["WxImg"]) },
+                    ["UserScore"] = score,
                     ["SysParam"] = Data["SysParam"]
                 });
             });
+            Get("pages/notice/{id}", r => TitlePage(Data["Notices"].FirstOrDefault(n => (int)n["Id"] == r.Id), "Text"), true);
+            Get("pages/template/{id}", r => TitlePage(Data["Templates"].FirstOrDefault(t => (int)t["Id"] == r.Id), "Title"), true);
+            Get("images/blank.png", r => new RawReply { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) }, true);
             Post("api/common/uploadimage", r => Ok(SaveUpload(r, r["name"], Convert.FromBase64String(r["data"] ?? ""))));
             Get("api/woms/getwebsitetemplatelist", r => Ok(Page(r, Data["Templates"].Cast<JObject>().Where(t => r.Int("industry") == 0 || (int)t["IndustryId"] == r.Int("industry")), t =>
             {
@@ -219,6 +220,44 @@ namespace MarketingPlatform.Server
                 Bytes = Encoding.GetEncoding("GB2312").GetBytes(new JObject { ["query"] = r["word"], ["result"] = new JArray(Suggest(r["word"]).Select(s => new JObject { ["word"] = s })) }.ToString(Newtonsoft.Json.Formatting.None))
             }, true);
             Get("suggest/taobao", r => Text(new JObject { ["result"] = new JArray(Suggest(r["q"]).Select((s, i) => new JArray(s, (100 - i).ToString()))) }.ToString(Newtonsoft.Json.Formatting.None)), true);
+        }
+
+        /// <summary>ArrayModel&lt;CodeNamePair&gt; of areas (Code, Text as Name).</summary>
+        static JObject CodeNames(IEnumerable<JToken> areas)
+        {
+            var rows = areas.Select(a => new JObject { ["Code"] = a["Code"], ["Name"] = a["Text"] }).ToList();
+            return new JObject { ["Total"] = rows.Count, ["Rows"] = new JArray(rows) };
+        }
+
+        /// <summary>The user's score items; each Max… is the most its item can score (10 products of 10, 10 introductions of 5).</summary>
+        JObject UserScore(Request r)
+        {
+            return new JObject
+            {
+                ["Login"] = 10, ["HasLogin"] = true,
+                ["CompanyCertification"] = (int)r.User["Audit"]["State"] == 3 ? 50 : 0,
+                ["KeywordsProduct"] = Math.Min(Mine(r, "product").Count(), 10) * 10, ["MaxKeywordsProductCount"] = 100,
+                ["KeywordsIntroduction"] = Math.Min(Mine(r, "intro").Count(), 10) * 5, ["MaxKeywordsIntroductionCount"] = 50,
+                ["RefreshRanking"] = (string)r.User["RankingRefreshed"] != "" ? 20 : 0, ["HasRefreshed"] = (string)r.User["RankingRefreshed"] != ""
+            };
+        }
+
+        /// <summary>The sum that UserScoreModel.Total makes of these items.</summary>
+        static int ScoreTotal(JObject score)
+        {
+            return new[] { "Login", "CompanyCertification", "KeywordsProduct", "KeywordsIntroduction", "RefreshRanking" }.Sum(k => (int)score[k]);
+        }
+
+        /// <summary>A 1x1 blank PNG: the template thumbnails and the WeChat QR.</summary>
+        const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
+
+        /// <summary>A page made from a stored record's title (a notice, a template preview); 404 when there is none.</summary>
+        static RawReply TitlePage(JToken record, string titleField)
+        {
+            if (record == null)
+                return new RawReply { Status = 404, ContentType = "text/plain", Bytes = Encoding.UTF8.GetBytes("not found") };
+            string title = System.Net.WebUtility.HtmlEncode((string)record[titleField]);
+            return new RawReply { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + title + "</title></head><body><h1>" + title + "</h1></body></html>") };
         }
 
         JArray Suggest(string keywords)
@@ -290,7 +329,11 @@ namespace MarketingPlatform.Server
                     return Fail(1011, "您当前的产品数量已达到服务版本的最大值");
                 values.Remove("Audit");
                 if (old == null || (int)old["State"] < 3)
+                {
                     values["State"] = (int?)values["Flag"] == 1 ? 1 : 0;
+                    values["SubmitTime"] = Now();
+                    values["Audit"] = null;
+                }
                 var p = Store(r, "product", values);
                 return p == null ? NotFound : Ok(p["Id"]);
             });
@@ -335,6 +378,28 @@ namespace MarketingPlatform.Server
                 var json = r.Json;
                 return Store(r, "product", new JObject { ["Id"] = json["ProId"], ["Keywords"] = json["Keywords"] ?? new JArray() }) == null ? NotFound : Ok();
             });
+        }
+
+        static string Now(int seconds = 0)
+        {
+            return DateTime.Now.AddSeconds(seconds).ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        /// <summary>
+        /// The platform's review, done before each request: a product or company profile submitted AuditSeconds
+        /// ago or more passes (推广中, certified); a product with a FilterWords word in a keyword fails instead.
+        /// </summary>
+        void Review()
+        {
+            string due = Now(-(int)Data["AuditSeconds"]);
+            foreach (JObject p in Family("product").Where(p => (int)p["State"] == 1 && string.CompareOrdinal((string)p["SubmitTime"], due) <= 0))
+            {
+                string word = Data["FilterWords"].Select(w => (string)w).FirstOrDefault(w => (p["Keywords"] ?? new JArray()).Any(k => ((string)k ?? "").Contains(w)));
+                p["State"] = word == null ? 3 : 2;
+                p["Audit"] = new JObject { ["State"] = p["State"], ["StateDesc"] = ProductStates[(int)p["State"]], ["StateMsg"] = word == null ? "" : "关键词含有禁用词：" + word };
+            }
+            foreach (JObject u in Data["Users"].Where(u => (int)u["Audit"]["State"] == 1 && string.CompareOrdinal((string)u["SubmitTime"], due) <= 0))
+                u["Audit"] = new JObject { ["State"] = 3, ["StateDesc"] = "已认证", ["StateMsg"] = "" };
         }
 
         object MoveProduct(Request r, int from, int to)
@@ -419,7 +484,7 @@ namespace MarketingPlatform.Server
                 var page = Page(r, ranks.Where(k => seType == 0 || (int)k["SeType"] == seType), k => new JObject
                 {
                     ["Id"] = ranks.IndexOf(k) + 1, ["Keyword"] = k["Keyword"], ["SeType"] = k["SeType"], ["PageNumber"] = k["Page"], ["Url"] = k["Url"],
-                    ["SearchUrl"] = k["Url"], ["SeResultCount"] = k["SeResultCount"], ["CreateTime"] = r.User["RankingRefreshed"]
+                    ["SearchUrl"] = SearchUrls[(int)k["SeType"]] + Uri.EscapeDataString((string)k["Keyword"]), ["SeResultCount"] = k["SeResultCount"], ["CreateTime"] = r.User["RankingRefreshed"]
                 });
                 page["HasRefreshed"] = ((string)r.User["RankingRefreshed"]).StartsWith(DateTime.Now.ToString("yyyy-MM-dd"));
                 page["ProgressTotal"] = ranks.Count;
@@ -438,6 +503,9 @@ namespace MarketingPlatform.Server
                 return Ok(page);
             });
         }
+
+        /// <summary>Each engine's search address for a keyword, by SeType: 1 Baidu, 2 its mobile, 3 360, 4 its mobile, 5 Sogou, 6 its mobile.</summary>
+        static readonly string[] SearchUrls = { "", "https://www.baidu.com/s?wd=", "https://wap.baidu.com/s?word=", "http://www.so.com/s?q=", "http://m.so.com/s?q=", "https://www.sogou.com/web?query=", "https://wap.sogou.com/web/searchList.jsp?keyword=" };
 
         /// <summary>The user's site: domain, else the enterprise or company website.</summary>
         static string UserSite(Request r)
@@ -496,6 +564,9 @@ namespace MarketingPlatform.Server
 
             Get("api/columnset/getlist", r => Ok(Page(r, Filter(r, Mine(r, "node").Where(n => (int)n["ParentId"] != 0), "ParentId"), n => Row(r, n))));
             Post("api/columnset/disorena/{id}", r => Toggle(r, "node", r.Id));
+            Get("api/columnset/getmodule", r => Ok(Data["Modules"]));
+            Get("api/columnset/getdetail/{id}", r => Find(r, "node", r.Id) is JObject n ? Ok(Detail(r, n)) : NotFound);
+            Post("api/columnset/addoredit", r => Store(r, "node", Form(r, "Id", "ParentId", "NodeName", "ModuleId", "State")) == null ? NotFound : Ok());
         }
 
         // ---- api/flow, api/keyword, api/seo ----
