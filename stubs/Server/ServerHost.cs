@@ -98,9 +98,6 @@ namespace MarketingPlatform.Server
 
         public string Prefix { get; private set; }
 
-        /// <summary>The last check code "sent" by regsms / forgetsms.</summary>
-        public string LastCheckCode { get; private set; }
-
         public string GetCheckCode(string mobile)
         {
             lock (Data)
@@ -326,7 +323,6 @@ namespace MarketingPlatform.Server
         {
             string code = _random.Next(0, 1000000).ToString("D6");
             _checkCodes[mobile] = code;
-            LastCheckCode = code;
             Console.WriteLine("SMS to {0}: {1}", mobile, code);
             return code;
         }
