@@ -291,7 +291,8 @@ namespace MarketingPlatform.Client
             _RestartTimer = new System.Threading.Timer(state =>
             {
                 Logger.Log($"_restartTimer.Tick.");
-                if (MainWindow?.Visibility == Visibility.Visible)
+                var mainWindow = MainWindow;
+                if (mainWindow != null && mainWindow.Dispatcher.Invoke(() => mainWindow.Visibility) == Visibility.Visible)
                 {
                     return;
                 }
