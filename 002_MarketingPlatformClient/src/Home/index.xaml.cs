@@ -488,6 +488,10 @@ namespace MarketingPlatform.Client.Home
 
         private void BtnViewScore_Click(object sender, RoutedEventArgs e)
         {
+            if (this._model == null)
+            {
+                return;
+            }
             // The mask stays visible while the modal dialog is open. ShowDialog blocks until the
             // dialog closes.
             UserScoreDialog d = new UserScoreDialog(this._model.UserScore);
