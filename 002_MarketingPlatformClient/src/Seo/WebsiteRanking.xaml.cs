@@ -181,9 +181,9 @@ namespace MarketingPlatform.Client.Seo
                      // when they arrive in different polls.
                      _records = _records.OrderBy(p => p.UrlOriginal).ToList();
 
-                     // The batch mask stays up until at least one row exists, so an empty first
-                     // poll leaves it showing.
-                     if (_records.Count > 0)
+                     // The batch mask stays up until at least one row exists or the task is
+                     // finished, so an empty first poll leaves it showing.
+                     if (_records.Count > 0 || response0.Result.IsCompleted != false)
                      {
                          BatchSearchLoadingMask.Visibility = Visibility.Collapsed;
                      }
@@ -370,7 +370,18 @@ namespace MarketingPlatform.Client.Seo
             {
                 // Runs off the UI thread so the dialog stays responsive. Results come back through
                 // RefreshKeywords and RefreshRanking.
-                _startMethod.Invoke(_keyWordsRankExecutor, new object[] { url });
+                try
+                {
+                    _startMethod.Invoke(_keyWordsRankExecutor, new object[] { url });
+                }
+                catch (Exception)
+                {
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
+                        ThirdLevelMenuButtonDialog.ShowMessage(this, "查询失败！");
+                    }));
+                }
             });
         }
 
