@@ -85,6 +85,10 @@ namespace MarketingPlatform.Client.Website {
 
         void _workerList_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
             ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
+            if (e.Error != null) {
+                ThirdLevelMenuButtonDialog.ShowMessage(this, e.Error.Message, true);
+                return;
+            }
             object[] result = e.Result as object[];
             BaseModel<WebsiteColumnRecordModel[]> columnsModel = result[0] as BaseModel<WebsiteColumnRecordModel[]>;
             string tmpColumnCode;
