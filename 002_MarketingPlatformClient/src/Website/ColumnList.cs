@@ -8,6 +8,8 @@ using System.Windows;
 
 using System.Windows.Controls;
 
+using System.Windows.Data;
+
 using System.Windows.Input;
 
 using System.ComponentModel;
@@ -182,6 +184,18 @@ namespace MarketingPlatform.Client.Website
             // keep that shape or this cast fails.
             var webResult = (BaseModel<WebsiteColumnManagementListModel>)(((object[])e.Result)[0]);
 
+            var columns = (List<CodeNamePair>)(((object[])e.Result)[1]);
+
+            if (columns != null)
+            {
+                var selectedCode = _viewModel.Column?.Code;
+                _viewModel.ColumnList.Clear();
+                _viewModel.ColumnList.Add(CommonCodeNamePair.All);
+                _viewModel.ColumnList.AddRange(columns);
+                CollectionViewSource.GetDefaultView(_viewModel.ColumnList).Refresh();
+                _viewModel.Column = _viewModel.ColumnList.Find(c => c.Code == selectedCode) ?? CommonCodeNamePair.All;
+            }
+
 
 
             if (webResult.IsSuccess)
@@ -273,7 +287,7 @@ namespace MarketingPlatform.Client.Website
 
 
         /// <summary>
-        /// Runs on a worker thread. The dropdown list is refilled here before the list query, and
+        /// Runs on a worker thread. The dropdown items are fetched here before the list query, and
         /// that query reads the filters and page index on this thread too.
         /// </summary>
         private void _workerList_DoWork(object sender, DoWorkEventArgs e)
@@ -282,14 +296,14 @@ namespace MarketingPlatform.Client.Website
 
             var r = Service.GetWebsiteColumnManagementColumnSelectList(hasDisabled: true);
 
+            List<CodeNamePair> columns = null;
+
             if (r.IsSuccess)
 
             {
 
-                // ColumnList is a plain List without change notification, and Clear also removes
-                // the All entry added by the view model constructor, so the dropdown no longer
-                // offers All after the first load.
-                _viewModel.ColumnList.Clear();
+                // Collected here and applied to ColumnList on the UI thread when the worker completes.
+                columns = new List<CodeNamePair>();
 
 
 
@@ -309,7 +323,7 @@ namespace MarketingPlatform.Client.Website
 
 
 
-                    _viewModel.ColumnList.Add(p);
+                    columns.Add(p);
 
                 }
 
@@ -330,7 +344,9 @@ namespace MarketingPlatform.Client.Website
 
             {
 
-                Service.GetWebsiteColumnManagementList(_viewModel.PageIndex, _viewModel.Column.Code, _viewModel.Status.Code)
+                Service.GetWebsiteColumnManagementList(_viewModel.PageIndex, _viewModel.Column.Code, _viewModel.Status.Code),
+
+                columns
 
             };
 
