@@ -76,7 +76,8 @@ namespace MarketingPlatform.Client.Website
 
             if (MainWindow.Current?.Visibility == Visibility.Visible)
             {
-                Refresh(showLoadingMask: false);
+                RefreshInfo(showLoadingMask: false);
+                RefreshList(_viewModel.PageIndex, showLoadingMask: false);
             }
         }
 
