@@ -36,7 +36,7 @@ namespace MarketingPlatform.Client.Website
         public void Refresh(Action completedCallback = null)
         {
             // When the service must be started, the prompt replaces the table and no request is
-            // made; nothing here makes MainWrapper visible again.
+            // made; otherwise the table is shown again and the list is requested.
             if (App.Current.ShouldStartWebsiteService)
             {
                 ShouldStartService.Visibility = Visibility.Visible;
@@ -44,6 +44,8 @@ namespace MarketingPlatform.Client.Website
             }
             else
             {
+                ShouldStartService.Visibility = Visibility.Collapsed;
+                MainWrapper.Visibility = Visibility.Visible;
                 RefreshList();
             }
         }
