@@ -134,9 +134,13 @@ namespace MarketingPlatform.Client.Website
 
                     if (!baseModel.Check.IsSuccess)
                     {
-                        // The message is only ever set here and never cleared, so after a failure
-                        // it stays for later refreshes.
+                        // The message is set here on failure and cleared once a later check
+                        // succeeds.
                         _checkUserInfoMsg = baseModel.Check.Msg;
+                    }
+                    else
+                    {
+                        _checkUserInfoMsg = "";
                     }
 
                     Initialize();
