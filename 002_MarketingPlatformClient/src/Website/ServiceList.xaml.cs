@@ -108,6 +108,12 @@ namespace MarketingPlatform.Client.Website
         {
             ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
 
+            if (e.Error != null)
+            {
+                ThirdLevelMenuButtonDialog.ShowMessage(this, e.Error.Message, true);
+                return;
+            }
+
             var result = (object[])e.Result;
 
             // 设置专栏列表结果
