@@ -288,8 +288,8 @@ namespace MarketingPlatform.Client
             BtnOk.Visibility = Visibility.Collapsed;
 
             // The second tab needs a first-level choice, and clicking one already sets _index to
-            // 2. Below that, the user is sent back to the first tab.
-            if (_index < 2)
+            // 1. Below that, the user is sent back to the first tab.
+            if (_index < 1)
             {
                 ThirdLevelMenuButtonDialog.ShowMessage(this, "请先选择一级分类！", false);
                 RadioButtonFirst.IsChecked = true;
