@@ -104,6 +104,11 @@ namespace MarketingPlatform.Client.Website
         private void _workerList_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
+            if (e.Error != null)
+            {
+                ThirdLevelMenuButtonDialog.ShowMessage(this, e.Error.Message, true);
+                return;
+            }
             object[] resultColumn = (object[])e.Result;
             BaseModel<WebsiteColumnRecordModel[]> showResultColumns = (BaseModel<WebsiteColumnRecordModel[]>)resultColumn[0];
             // The selected code is captured before the list is rebuilt so the same column can be

@@ -113,6 +113,11 @@ namespace MarketingPlatform.Client.Website
         private void _workerList_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
+            if (e.Error != null)
+            {
+                ThirdLevelMenuButtonDialog.ShowMessage(this, e.Error.Message, true);
+                return;
+            }
             object[] results = (object[])e.Result;
             BaseModel<WebsiteColumnRecordModel[]> columnsResult = (BaseModel<WebsiteColumnRecordModel[]>)results[0];
             // The current column code is saved so the same column can be selected again after the

@@ -121,6 +121,11 @@ namespace MarketingPlatform.Client.Website
         private void _workerList_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
+            if (e.Error != null)
+            {
+                ThirdLevelMenuButtonDialog.ShowMessage(this, e.Error.Message, true);
+                return;
+            }
 
             object[] results = (object[])e.Result;
 
