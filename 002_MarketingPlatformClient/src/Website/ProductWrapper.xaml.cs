@@ -54,10 +54,10 @@ namespace MarketingPlatform.Client.Website
                     // If the service call failed, Result rethrows it on the UI thread as an
                     // AggregateException, and the model, visibility and callback steps are
                     // skipped.
-                    var mm = t.Result;
+                    var serviceSite = t.Result;
                     // The model is stored on the app before ShouldStartWebsiteService is read on
                     // the next line.
-                    App.Current.BaseModel_CurrentServiceSiteModel = mm;
+                    App.Current.BaseModel_CurrentServiceSiteModel = serviceSite;
                     var is站点 = !App.Current.ShouldStartWebsiteService;
                     // Exactly one of the notice panel and the menu area is visible. When the
                     // website service should start, the notice shows.
@@ -121,8 +121,8 @@ namespace MarketingPlatform.Client.Website
                 .ContinueWith(t =>
                 {
                     ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
-                    var mm = t.Result;
-                    App.Current.BaseModel_CurrentServiceSiteModel = mm;
+                    var serviceSite = t.Result;
+                    App.Current.BaseModel_CurrentServiceSiteModel = serviceSite;
                     bool is站点 = !App.Current.ShouldStartWebsiteService;
                     NoDataWrapper.Visibility = is站点 ? Visibility.Collapsed : Visibility.Visible;
                     GroupContainerWrapper.Visibility = is站点 ? Visibility.Visible : Visibility.Collapsed;

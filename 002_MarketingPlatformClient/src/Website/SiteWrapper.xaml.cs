@@ -52,8 +52,8 @@ namespace MarketingPlatform.Client.Website
                     ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
                     // If the service call failed, Result rethrows it as an AggregateException, and
                     // the model, visibility and callback steps are skipped.
-                    var mm = t.Result;
-                    App.Current.BaseModel_CurrentServiceSiteModel = mm;
+                    var serviceSite = t.Result;
+                    App.Current.BaseModel_CurrentServiceSiteModel = serviceSite;
                     var is站点 = !App.Current.ShouldStartWebsiteService;
                     // Exactly one of the notice panel and the menu area is visible. When the
                     // website service should start, the notice shows.
@@ -115,8 +115,8 @@ namespace MarketingPlatform.Client.Website
                 .ContinueWith(t =>
                 {
                     ThirdLevelMenuButtonDialog.SetLoadingMaskVisible(this, false);
-                    var mm = t.Result;
-                    App.Current.BaseModel_CurrentServiceSiteModel = mm;
+                    var serviceSite = t.Result;
+                    App.Current.BaseModel_CurrentServiceSiteModel = serviceSite;
                     bool is站点 = !App.Current.ShouldStartWebsiteService;
                     NoDataWrapper.Visibility = is站点 ? Visibility.Collapsed : Visibility.Visible;
                     GroupContainerWrapper.Visibility = is站点 ? Visibility.Visible : Visibility.Collapsed;
