@@ -104,9 +104,9 @@ namespace MarketingPlatform.Client
                 ReleaseOptionModel model = new ReleaseOptionModel()
                 {
                     Id = _id.Value,
-                    CustomerExt = (bool)(CheckBoxAddIntroduction.IsChecked ?? false),
-                    IsCombinIntro= (bool)(CheckBoxCombineIntroduction.IsChecked ?? false),
-                    IsIssuePicture= (bool)(CheckBoxReleaseWithImage.IsChecked?? false),
+                    CustomerExt = CheckBoxAddIntroduction.IsChecked ?? false,
+                    IsCombinIntro= CheckBoxCombineIntroduction.IsChecked ?? false,
+                    IsIssuePicture= CheckBoxReleaseWithImage.IsChecked?? false,
                 };
                 Task.Factory.StartNew(() => { return _editProductReleaseOptionCallback(model); },
                             CancellationToken.None, TaskCreationOptions.None, CustomTaskScheduler.Current)

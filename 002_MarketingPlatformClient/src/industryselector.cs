@@ -116,7 +116,7 @@ namespace MarketingPlatform.Client
 
                 foreach (TreeNode dataItem in App.Current.FirstLevelIndustryList)
                 {
-                    RadioButton rb = new RadioButton() { Content = (string)dataItem.Name, Tag = dataItem, Style = (Style)Resources["IndustryRadioButtonStyle"] };
+                    RadioButton rb = new RadioButton() { Content = dataItem.Name, Tag = dataItem, Style = (Style)Resources["IndustryRadioButtonStyle"] };
                     rb.Click += RadioButtonFirstIndustry_Click;
                     WrapPanelWrapper1.Children.Add(rb);
                 }
@@ -188,7 +188,7 @@ namespace MarketingPlatform.Client
                 {
                     foreach (TreeNode dataItem1 in model.Result.Rows)
                     {
-                        RadioButton rb = new RadioButton() { Content = (string)dataItem1.Name, Tag = dataItem1, Style = (Style)this.Resources["IndustryRadioButtonStyle"] };
+                        RadioButton rb = new RadioButton() { Content = dataItem1.Name, Tag = dataItem1, Style = (Style)this.Resources["IndustryRadioButtonStyle"] };
                         rb.Click += RadioButtonSecondCategory_Click;
                         WrapPanelWrapper2.Children.Add(rb);
                     }
@@ -240,7 +240,7 @@ namespace MarketingPlatform.Client
                 {
                     foreach (TreeNode dataItem1 in model.Result.Rows)
                     {
-                        RadioButton rb = new RadioButton() { Content = (string)dataItem1.Name, Tag = dataItem1, Style = (Style)this.Resources["IndustryRadioButtonStyle"] };
+                        RadioButton rb = new RadioButton() { Content = dataItem1.Name, Tag = dataItem1, Style = (Style)this.Resources["IndustryRadioButtonStyle"] };
                         rb.Click += RadioButtonThirdCategory_Click;
                         WrapPanelWrapper3.Children.Add(rb);
                     }

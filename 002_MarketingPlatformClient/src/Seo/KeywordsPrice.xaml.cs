@@ -30,8 +30,7 @@ namespace MarketingPlatform.Client.Seo
                 // continuation is put back on the UI context because it touches controls.
                 Task.Factory.StartNew<BaseModel<SeoKeywordsPriceModel>>(() =>
                 {
-                    var r = Service.GetKeywordsPrice(keywords);
-                    return r;
+                    return Service.GetKeywordsPrice(keywords);
                 }, System.Threading.CancellationToken.None, TaskCreationOptions.None, CustomTaskScheduler.Current).ContinueWith(t =>
                 {
                     // The mask is cleared first so it goes away on success, failure or exception

@@ -167,7 +167,7 @@ namespace MarketingPlatform.Client.Website
             // calls RefreshList with the new index.
             if (_viewModel.PageIndex != 1)
             {
-                (this._viewModel.PageIndex) = 1;
+                this._viewModel.PageIndex = 1;
             }
             else
             {
@@ -202,7 +202,7 @@ namespace MarketingPlatform.Client.Website
                     // The flag is cleared around the dialog so timer ticks are ignored until the
                     // user closes it.
                     this._isErrorDialogClosed = false;
-                    ThirdLevelMenuButtonDialog.ShowErrorMessage(this, (int)result.Code, result.Msg);
+                    ThirdLevelMenuButtonDialog.ShowErrorMessage(this, result.Code, result.Msg);
                     this._isErrorDialogClosed = true;
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -297,7 +297,7 @@ namespace MarketingPlatform.Client.Website
                     else
                     {
                         this._isErrorDialogClosed = false;
-                        ThirdLevelMenuButtonDialog.ShowErrorMessage(this, (int)result.Code, result.Msg);
+                        ThirdLevelMenuButtonDialog.ShowErrorMessage(this, result.Code, result.Msg);
                         this._isErrorDialogClosed = true;
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -412,13 +412,13 @@ namespace MarketingPlatform.Client.Website
                     }
                     else
                     {
-                        ThirdLevelMenuButtonDialog.ShowErrorMessage(this, (int)result.Code, result.Msg);
+                        ThirdLevelMenuButtonDialog.ShowErrorMessage(this, result.Code, result.Msg);
                     }
                 }
                 else
                 {
                     this._isErrorDialogClosed = false;
-                    ThirdLevelMenuButtonDialog.ShowErrorMessage(this, (int)result.Code, result.Msg);
+                    ThirdLevelMenuButtonDialog.ShowErrorMessage(this, result.Code, result.Msg);
                     this._isErrorDialogClosed = true;
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -487,12 +487,12 @@ namespace MarketingPlatform.Client.Website
                         }
                         else
                         {
-                            ThirdLevelMenuButtonDialog.ShowErrorMessage(this, (int)result.Code, result.Msg);
+                            ThirdLevelMenuButtonDialog.ShowErrorMessage(this, result.Code, result.Msg);
                         }
                     }
                     else
                     {
-                        ThirdLevelMenuButtonDialog.ShowErrorMessage(this, (int)result.Code, result.Msg);
+                        ThirdLevelMenuButtonDialog.ShowErrorMessage(this, result.Code, result.Msg);
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
         }

@@ -518,8 +518,7 @@ namespace MarketingPlatform.Client.Website
                 {
                     filterWords = filterResult.Result.Keywords;
                 }
-                var regex = new Regex(string.Join("|", filterWords.Select(p => Regex.Escape(p))), RegexOptions.IgnoreCase);
-                return regex;
+                return new Regex(string.Join("|", filterWords.Select(p => Regex.Escape(p))), RegexOptions.IgnoreCase);
                 
             }, CancellationToken.None, TaskCreationOptions.None, CustomTaskScheduler.Current).ContinueWith(t =>
             {
