@@ -154,7 +154,7 @@ namespace MarketingPlatform.Client
         /// <returns></returns>
         internal static BaseModel<ProductSearchResultModel> GetProductListSite(int pageIndex)
         {
-            return GetServiceResult<ProductSearchResultModel>("api/site/getprolist", new[] { new KeyValuePair<string, string>("pagesize", "10"), new KeyValuePair<string, string>("pageindex", string.Format("{0}", pageIndex)) });
+            return GetServiceResult<ProductSearchResultModel>("api/site/getprolist", new[] { new KeyValuePair<string, string>("pagesize", Const.DefaultPageSizeString), new KeyValuePair<string, string>("pageindex", string.Format("{0}", pageIndex)) });
         }
         /// <summary>
         /// 获取产品详情
@@ -785,7 +785,7 @@ namespace MarketingPlatform.Client
         /// <param name="searchEngine">搜索引擎</param>
         /// <param name="pageSize"></param>
         /// <returns></returns>
-        internal static BaseModel<KeywordsRankingListModel> GetRankingListSite(int pageIndex, string searchEngine, int pageSize = 10)
+        internal static BaseModel<KeywordsRankingListModel> GetRankingListSite(int pageIndex, string searchEngine, int pageSize = Const.DefaultPageSize)
         {
             return GetServiceResult<KeywordsRankingListModel>(string.Format("api/site/ranking/getrankinglist?SeType={0}&PageIndex={1}&PageSize={2}", searchEngine, pageIndex, pageSize));
         }
@@ -827,7 +827,7 @@ namespace MarketingPlatform.Client
         internal static BaseModel<WebsiteRankingModel> GetWebsiteRanking(int pageIndex)
         {
             return GetServiceResult<WebsiteRankingModel>("api/keyword/getflowrunlogs", new[] {
-                  new KeyValuePair<string, string>("pagesize", "10")
+                  new KeyValuePair<string, string>("pagesize", Const.DefaultPageSizeString)
                 , new KeyValuePair<string, string>("pageindex", string.Format("{0}", pageIndex)) });
         }
 
@@ -950,7 +950,7 @@ namespace MarketingPlatform.Client
             // DateTime format, not a fixed pattern. A null date becomes an empty string.
             return GetServiceResult<SmsListModel>("api/sms/getsmslist", new[] {
                   new KeyValuePair<string, string>("pageIndex", string.Format("{0}", pageIndex))
-                , new KeyValuePair<string, string>("pageSize", "10")
+                , new KeyValuePair<string, string>("pageSize", Const.DefaultPageSizeString)
                 , new KeyValuePair<string, string>("startdate", string.Format("{0}", startDate))
                 , new KeyValuePair<string, string>("enddate", string.Format("{0}", endDate)) });
         }
@@ -993,7 +993,7 @@ namespace MarketingPlatform.Client
         /// <returns></returns>
         internal static BaseModel<MediaListModel> GetMediaList(int pageIndex, string type, string industry, string orderBy)
         {
-            return GetServiceResult<MediaListModel>("api/advertorial/getmedialist", new[] { new KeyValuePair<string, string>("pageIndex", string.Format("{0}", pageIndex)), new KeyValuePair<string, string>("pageSize", "10"), new KeyValuePair<string, string>("type", type ?? ""), new KeyValuePair<string, string>("industry", industry ?? ""), new KeyValuePair<string, string>("orderby", orderBy ?? "") });
+            return GetServiceResult<MediaListModel>("api/advertorial/getmedialist", new[] { new KeyValuePair<string, string>("pageIndex", string.Format("{0}", pageIndex)), new KeyValuePair<string, string>("pageSize", Const.DefaultPageSizeString), new KeyValuePair<string, string>("type", type ?? ""), new KeyValuePair<string, string>("industry", industry ?? ""), new KeyValuePair<string, string>("orderby", orderBy ?? "") });
         }
         /// <summary>
         /// 发布软文
@@ -1014,7 +1014,7 @@ namespace MarketingPlatform.Client
         {
             return GetServiceResult<AdReleaseListModel>("api/advertorial/getreleaselist", new[] {
                 new KeyValuePair<string, string>("pageIndex", string.Format("{0}", pageIndex)),
-                new KeyValuePair<string, string>("pageSize", "10"),
+                new KeyValuePair<string, string>("pageSize", Const.DefaultPageSizeString),
                 new KeyValuePair<string, string>("status", status) });
         }
         /// <summary>
@@ -1028,7 +1028,7 @@ namespace MarketingPlatform.Client
             return GetServiceResult<AdReleaseMediaListModel>("api/advertorial/getreleasemedialist", new[] {
                 new KeyValuePair<string, string>("id", string.Format("{0}", releaseId)),
                 new KeyValuePair<string, string>("pageIndex", string.Format("{0}", pageIndex)),
-                new KeyValuePair<string, string>("pageSize", "10") });
+                new KeyValuePair<string, string>("pageSize", Const.DefaultPageSizeString) });
         }
         /// <summary>
         /// 获取名片详细
@@ -1080,7 +1080,7 @@ namespace MarketingPlatform.Client
         /// </summary>
         /// <param name="pageIndex"></param>
         /// <returns></returns>
-        internal static BaseModel<BaikeListModel> GetBaikeList(int pageIndex, int pageSize = 10)
+        internal static BaseModel<BaikeListModel> GetBaikeList(int pageIndex, int pageSize = Const.DefaultPageSize)
         {
             //包含全部状态的
             return GetServiceResult<BaikeListModel>(string.Format("api/advertorial/getbaikelist?pagesize={0}&pageindex={1}", pageSize, pageIndex));
@@ -1108,7 +1108,7 @@ namespace MarketingPlatform.Client
         /// <param name="pageIndex"></param>
         /// <param name="pageSize"></param>
         /// <returns></returns>
-        internal static BaseModel<PictureDesignListModel> GetPictureDesignList(int pageIndex, int pageSize = 10)
+        internal static BaseModel<PictureDesignListModel> GetPictureDesignList(int pageIndex, int pageSize = Const.DefaultPageSize)
         {
             //包含全部状态的
             return GetServiceResult<PictureDesignListModel>(string.Format("api/advertorial/getpicturedesignlist?pagesize={0}&pageindex={1}", pageSize, pageIndex));

@@ -50,7 +50,7 @@ namespace MarketingPlatform.Client.Home
                 WebsiteRankingModel model = (WebsiteRankingModel)result.Result;
                 this._viewModel.TotalCount = model.Total;
                 // The pager shows only above 10 records, which matches a page size of 10.
-                this._viewModel.DataPagerVisibility = (model.Total > 10 ? Visibility.Visible : Visibility.Collapsed);
+                this._viewModel.DataPagerVisibility = (model.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed);
                 // The old page is cleared even when the new one is empty, so stale rows never
                 // remain behind the empty-state panel.
                 this._viewModel.Records.Clear();

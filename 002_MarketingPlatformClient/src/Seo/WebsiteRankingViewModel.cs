@@ -186,7 +186,7 @@ namespace MarketingPlatform.Client.Seo
     {
         private ObservableCollection<WebsiteRankingRecord> _records = new ObservableCollection<WebsiteRankingRecord>();
         private int _pageIndex = 1;
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         private int _totalCount;
         private Visibility _dataPagerVisibility = Visibility.Collapsed;
 

@@ -139,7 +139,7 @@ namespace MarketingPlatform.Client.Seo
                 {
                     SeoTaskListModel model = resModel.Result;
                     _viewModel.TotalCount = resModel.Result.Total;
-                    _viewModel.DataPagerVisibility = model.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                    _viewModel.DataPagerVisibility = model.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                     _viewModel.Records.Clear();
                     if (model.Total == 0)
                     {

@@ -31,7 +31,7 @@ namespace MarketingPlatform.Client.Seo
             }
         }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         /// <summary>
         /// 每页记录数
         /// </summary>

@@ -98,7 +98,7 @@ namespace MarketingPlatform.Client.Website
                 Model.WebsiteBannerListModel list = baseBannerList.Result;
 
                 _viewModel.TotalCount = list.Total;
-                _viewModel.DataPagerVisibility = list.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = list.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                 _viewModel.Records.Clear();
                 if (list.Total == 0)
                 {
@@ -282,7 +282,7 @@ namespace MarketingPlatform.Client.Website
             {
                 _totalCount = value;
                 OnPropertyChanged("TotalCount");
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                     this.DataPagerVisibility = System.Windows.Visibility.Visible;
                 else
                     this.DataPagerVisibility = System.Windows.Visibility.Collapsed;

@@ -125,7 +125,7 @@ namespace MarketingPlatform.Client.Website {
 
                 // The pager only appears when the total exceeds 10, which is taken here as a
                 // single page of rows.
-                _viewModel.DataPagerVisibility = bd.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = bd.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                 _viewModel.Records.Clear();
                 if (bd.Total == 0) {
                     SetUnavailableVisibility(Visibility.Visible);

@@ -70,7 +70,7 @@ namespace MarketingPlatform.Client.Website
             }
         }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize
         {
             get { return _pageSize; }
@@ -96,7 +96,7 @@ namespace MarketingPlatform.Client.Website
 
                 // The threshold is the fixed number 10, not PageSize. A total of 10 hides the
                 // pager and 11 shows it.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

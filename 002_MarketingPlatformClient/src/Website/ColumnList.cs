@@ -208,7 +208,7 @@ namespace MarketingPlatform.Client.Website
 
                 // Ten rows per page; the pager appears from 11 rows on. The TotalCount setter
                 // above already applies the same rule, so this line repeats it.
-                _viewModel.DataPagerVisibility = model.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = model.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
 
                 // Old rows are cleared only on success, so a failed request leaves the previous
                 // page on screen.
@@ -727,7 +727,7 @@ namespace MarketingPlatform.Client.Website
 
 
 
-        int _pageSize = 10;
+        int _pageSize = Const.DefaultPageSize;
 
         public int PageSize
 
@@ -769,7 +769,7 @@ namespace MarketingPlatform.Client.Website
 
                 // The threshold 10 is fixed rather than read from PageSize, so changing PageSize
                 // leaves the pager rule at 10.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
 
                 {
 

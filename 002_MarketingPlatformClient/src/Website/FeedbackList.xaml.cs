@@ -110,7 +110,7 @@ namespace MarketingPlatform.Client.Website
 
                 // The page size is 10, so the pager appears only for more than one page. For
                 // example, 10 entries give one page and no pager; 11 entries give two pages.
-                _viewModel.DataPagerVisibility = data.Total > 10 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = data.Total > Const.DefaultPageSize ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 
                 // Cleared before refilling so rows from the previous page never remain.
                 _viewModel.Records.Clear();
@@ -247,7 +247,7 @@ namespace MarketingPlatform.Client.Website
             }
         }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
 
         public int PageSize
         {
@@ -271,7 +271,7 @@ namespace MarketingPlatform.Client.Website
 
                 // Same 10-per-page threshold as the pager's PageSize default. For example, 25
                 // entries show the pager.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = System.Windows.Visibility.Visible;
                 }

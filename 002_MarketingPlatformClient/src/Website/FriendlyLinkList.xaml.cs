@@ -105,7 +105,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = data.Total;
                 // The pager appears only when there is more than one page of 10 rows, e.g. a total
                 // of 10 hides it and 11 shows it.
-                _viewModel.DataPagerVisibility = data.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = data.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                 // Rows are cleared before filling, so a successful response always replaces the
                 // whole page; on failure the old rows stay.
                 _viewModel.Records.Clear();

@@ -57,7 +57,7 @@ namespace MarketingPlatform.Client.Website
         /// Pages are counted from 1, matching the page the list returns to on refresh.
         /// </summary>
         private int _pageIndex = 1;
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         private int _totalCount;
         private Visibility _dataPagerVisibility;
 
@@ -91,7 +91,7 @@ namespace MarketingPlatform.Client.Website
 
                 // Uses the same threshold of 10 as the page size default; the list's completion
                 // handler also sets this visibility explicitly.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

@@ -217,7 +217,7 @@ namespace MarketingPlatform.Client.Website
 
             // A null engine is sent as "0". The page size of 10 must match the DataPagerVisibility
             // threshold and PageSize below.
-            Task.Factory.StartNew(() => Service.GetRankingListSite(pageIndex, this._viewModel.SearchEngine?.Code ?? "0", 10), CancellationToken.None, TaskCreationOptions.None, MarketingPlatform.Client.Common.CustomTaskScheduler.Current)
+            Task.Factory.StartNew(() => Service.GetRankingListSite(pageIndex, this._viewModel.SearchEngine?.Code ?? "0", Const.DefaultPageSize), CancellationToken.None, TaskCreationOptions.None, MarketingPlatform.Client.Common.CustomTaskScheduler.Current)
                 .ContinueWith(t =>
                 {
                     if (showLoadingMask)
@@ -258,7 +258,7 @@ namespace MarketingPlatform.Client.Website
                         // The pager shows only when there is more than one page. For example, a
                         // Total of 25 gives 3 pages and the pager is visible; a Total of 10 fits
                         // on one page and the pager is hidden.
-                        this._viewModel.DataPagerVisibility = result.Result.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                        this._viewModel.DataPagerVisibility = result.Result.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                         this._viewModel.PageIndex = pageIndex;
                         this._viewModel.TotalCount = result.Result.Total;
                         this._viewModel.Records.Clear();
@@ -540,7 +540,7 @@ namespace MarketingPlatform.Client.Website
         private int _pageIndex = 1;
         public int PageIndex { get { return _pageIndex; } set { _pageIndex = value; OnPropertyChanged("PageIndex"); } }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize { get { return _pageSize; } set { _pageSize = value; OnPropertyChanged("PageSize"); } }
 
         private int _totalCount = 0;

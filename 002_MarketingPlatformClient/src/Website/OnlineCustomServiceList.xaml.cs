@@ -140,7 +140,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = websiteOnlineCustomServiceListModel.Total;
                 // The pager shows only for more than 10 rows, which matches the default page size;
                 // the TotalCount setter already applies the same rule, so this line repeats it.
-                _viewModel.DataPagerVisibility = websiteOnlineCustomServiceListModel.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = websiteOnlineCustomServiceListModel.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
 
                 _viewModel.Records.Clear();
                 // A total of zero swaps the grid and pager for the "暂无数据" text; any other total
@@ -406,7 +406,7 @@ namespace MarketingPlatform.Client.Website
         /// <summary>
         /// 每页显示多少条记录。
         /// </summary>
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize
         {
             get { return _pageSize; }
@@ -425,7 +425,7 @@ namespace MarketingPlatform.Client.Website
                 _totalCount = value; OnPropertyChanged("TotalCount");
                 // 10 is fixed here and does not follow PageSize; with PageSize 10 and TotalCount
                 // 11 the pager shows, with TotalCount 10 it stays hidden.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

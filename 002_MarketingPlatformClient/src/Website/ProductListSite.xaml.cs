@@ -612,7 +612,7 @@ namespace MarketingPlatform.Client.Website
             }
         }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize
         {
             get

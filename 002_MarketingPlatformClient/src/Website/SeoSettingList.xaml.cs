@@ -143,7 +143,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = websiteSeoSettingListModel.Total;
                 // The pager shows only above 10 rows, matching the default page size; the
                 // TotalCount setter already applies the same rule.
-                _viewModel.DataPagerVisibility = websiteSeoSettingListModel.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = websiteSeoSettingListModel.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
 
                 _viewModel.Records.Clear();
 
@@ -289,7 +289,7 @@ namespace MarketingPlatform.Client.Website
         /// <summary>
         /// 每页显示多少条记录。
         /// </summary>
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize
         {
             get { return _pageSize; }
@@ -308,7 +308,7 @@ namespace MarketingPlatform.Client.Website
                 _totalCount = value; OnPropertyChanged("TotalCount");
                 // The 10 here is fixed and does not follow PageSize: TotalCount 11 shows the
                 // pager, 10 hides it.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

@@ -160,7 +160,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = list.Total;
                 // Same threshold as the TotalCount setter: the pager shows only when there is more
                 // than one page of 10, e.g. 11 records give two pages, 10 give one.
-                _viewModel.DataPagerVisibility = list.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = list.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
 
                 _viewModel.Records.Clear();
 

@@ -28,7 +28,7 @@ namespace MarketingPlatform.Client.Website
         private int _pageIndex = 1;
 
         ///分页大小
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
 
         ///数据集控件可见性
         private Visibility _dataPagerVisibility;
@@ -132,7 +132,7 @@ namespace MarketingPlatform.Client.Website
                 _totalCount = value;
                 OnPropertyChanged("TotalCount");
 
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

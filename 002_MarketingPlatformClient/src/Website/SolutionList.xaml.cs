@@ -155,7 +155,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = showModel.Total;
                 // The pager shows only when there are more than 10 rows, matching the page size of
                 // 10. For example, Total 10 hides it and Total 11 shows it.
-                _viewModel.DataPagerVisibility = (showModel.Total > 10) ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = (showModel.Total > Const.DefaultPageSize) ? Visibility.Visible : Visibility.Collapsed;
                 _viewModel.Records.Clear();
                 if (showModel.Total == 0)
                 {

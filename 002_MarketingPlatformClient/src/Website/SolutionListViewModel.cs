@@ -110,7 +110,7 @@ namespace MarketingPlatform.Client.Website
         /// <summary>
         /// 数据列表分页大小
         /// </summary>
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         /// <summary>
         /// PageSize is not used by the threshold below, which is fixed at 10; changing one does not
         /// change the other.
@@ -144,7 +144,7 @@ namespace MarketingPlatform.Client.Website
             {
                 _totalCount = value;
                 OnPropertyChanged("TotalCount");
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

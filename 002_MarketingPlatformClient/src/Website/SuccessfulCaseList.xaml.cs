@@ -161,7 +161,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = model.Total;    //总数
                 // The pager shows only when there are more than ten rows, i.e. more than one page
                 // of ten.
-                _viewModel.DataPagerVisibility = model.Total > 10
+                _viewModel.DataPagerVisibility = model.Total > Const.DefaultPageSize
                     ? Visibility.Visible : Visibility.Collapsed;
                 _viewModel.Records.Clear();
                 if (model.Total == 0)

@@ -92,7 +92,7 @@ namespace MarketingPlatform.Client.Website
             }
         }
 
-        int _pageSize = 10;
+        int _pageSize = Const.DefaultPageSize;
         public int PageSize
         {
             get
@@ -120,7 +120,7 @@ namespace MarketingPlatform.Client.Website
                 _totalCount = value;
                 OnPropertyChanged("TotalCount");
                 // Example: 10 records keeps the pager collapsed, and 11 records shows it.
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

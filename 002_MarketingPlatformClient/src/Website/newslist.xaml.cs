@@ -172,7 +172,7 @@ namespace MarketingPlatform.Client.Website
                 WebsiteNewsCenterListModel model = recordResult.Result;
 
                 _viewModel.TotalCount = model.Total;
-                _viewModel.DataPagerVisibility = model.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = model.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
 
                 _viewModel.Records.Clear();
                 if (model.Total == 0)
@@ -474,7 +474,7 @@ namespace MarketingPlatform.Client.Website
 
         #region 分页
         private int _pageIndex = 1;
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         private int _totalCount;
         public int PageIndex
         {
@@ -507,7 +507,7 @@ namespace MarketingPlatform.Client.Website
 
                 OnPropertyChanged("TotalCount");
 
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }

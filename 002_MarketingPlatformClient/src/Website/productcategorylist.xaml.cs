@@ -94,7 +94,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = result.Total;
                 // The pager shows only above one page of 10. For example, 10 rows give one page
                 // and hide it, while 11 rows show it.
-                _viewModel.DataPagerVisibility = result.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = result.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                 // Rows are cleared only on success, so the new page replaces the old one and is
                 // never appended to it.
                 _viewModel.Records.Clear();
@@ -266,7 +266,7 @@ namespace MarketingPlatform.Client.Website
         /// Pages are 1-based, and Refresh resets to 1.
         /// </summary>
         private int _pageIndex = 1;
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         private int _totalCount = 0;
         private Visibility _dataPagerVisibility = Visibility.Visible;
 
@@ -292,7 +292,7 @@ namespace MarketingPlatform.Client.Website
             get { return _totalCount; }
             // Setting the total also sets pager visibility with the same threshold of 10 as the
             // page size.
-            set { _totalCount = value; OnPropertyChanged("TotalCount"); if (value > 10) { DataPagerVisibility = Visibility.Visible; } else { DataPagerVisibility = Visibility.Collapsed; } }
+            set { _totalCount = value; OnPropertyChanged("TotalCount"); if (value > Const.DefaultPageSize) { DataPagerVisibility = Visibility.Visible; } else { DataPagerVisibility = Visibility.Collapsed; } }
         }
 
         public Visibility DataPagerVisibility

@@ -119,7 +119,7 @@ namespace MarketingPlatform.Client.Website
         /// IssueList does not send this to the service, so the real page size is whatever the
         /// service uses.
         /// </summary>
-        private int _pageSize = 10; // 一页10条
+        private int _pageSize = Const.DefaultPageSize; // 一页10条
         private int _totalCount;
         /// <summary>
         /// Not set here or in IssueList, so it stays at its default value, Visible.

@@ -126,7 +126,7 @@ namespace MarketingPlatform.Client.Website
                 // Ten rows fit on one page, so the pager only appears when there is more than one
                 // page, e.g. 11 records gives two pages. TotalCount's setter applies the same
                 // rule.
-                _viewModel.DataPagerVisibility = model.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = model.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
 
                 _viewModel.Records.Clear();
                 if (model.Total == 0)
@@ -275,7 +275,7 @@ namespace MarketingPlatform.Client.Website
         private int _pageIndex = 1;
         public int PageIndex { get { return _pageIndex; } set { _pageIndex = value; OnPropertyChanged("PageIndex"); } }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize { get { return _pageSize; } set { _pageSize = value; OnPropertyChanged("PageSize"); } }
 
         private int _totalCount = 0;
@@ -287,7 +287,7 @@ namespace MarketingPlatform.Client.Website
                 _totalCount = value;
                 OnPropertyChanged("TotalCount");
                 // Page size 10 is fixed here and does not follow PageSize.
-                DataPagerVisibility = value > 10 ? Visibility.Visible : Visibility.Collapsed;
+                DataPagerVisibility = value > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 

@@ -126,7 +126,7 @@ namespace MarketingPlatform.Client.Website
                 _viewModel.TotalCount = data.Total;
                 // The pager is hidden when 10 or fewer rows exist, matching the page size of 10;
                 // the TotalCount setter on the previous line already applies the same rule.
-                _viewModel.DataPagerVisibility = data.Total > 10 ? Visibility.Visible : Visibility.Collapsed;
+                _viewModel.DataPagerVisibility = data.Total > Const.DefaultPageSize ? Visibility.Visible : Visibility.Collapsed;
                 // Old rows are cleared before the empty check, so an empty result leaves the grid
                 // blank behind the "no records" panel.
                 _viewModel.Records.Clear();
@@ -258,7 +258,7 @@ namespace MarketingPlatform.Client.Website
             get { return _pageIndex; }
         }
 
-        private int _pageSize = 10;
+        private int _pageSize = Const.DefaultPageSize;
         public int PageSize
         {
             set
@@ -280,7 +280,7 @@ namespace MarketingPlatform.Client.Website
             {
                 _totalCount = value;
                 OnPropertyChanged("TotalCount");
-                if (value > 10)
+                if (value > Const.DefaultPageSize)
                 {
                     DataPagerVisibility = Visibility.Visible;
                 }
