@@ -91,12 +91,12 @@ namespace MarketingPlatform.Client
             }
 
             OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            dialog.Filter = Const.OpenFileDialogImageFilter;
             if (dialog.ShowDialog() == true)
             {
                 string file = dialog.FileName;
                 FileInfo fi = new FileInfo(file);
-                if (fi.Length > 2 * 1024 * 1024)
+                if (fi.Length > Const.MaxImageSizeMB * 1024 * 1024)
                 {
                     ShowMessage(String.Format("文件大小在{0}M以内！", 2));
                     return;
@@ -145,12 +145,12 @@ namespace MarketingPlatform.Client
             }
 
             OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            dialog.Filter = Const.OpenFileDialogImageFilter;
             if (dialog.ShowDialog() == true)
             {
                 string file = dialog.FileName;
                 FileInfo fi = new FileInfo(file);
-                if (fi.Length > 2 * 1024 * 1024)
+                if (fi.Length > Const.MaxImageSizeMB * 1024 * 1024)
                 {
                     ShowMessage(String.Format("文件大小在{0}M以内！", 2));
                     return;
@@ -196,12 +196,12 @@ namespace MarketingPlatform.Client
             }
 
             OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            dialog.Filter = Const.OpenFileDialogImageFilter;
             if (dialog.ShowDialog() == true)
             {
                 string file = dialog.FileName;
                 FileInfo fi = new FileInfo(file);
-                if (fi.Length > 2 * 1024 * 1024)
+                if (fi.Length > Const.MaxImageSizeMB * 1024 * 1024)
                 {
                     ShowMessage(String.Format("文件大小在{0}M以内！", 2));
                     return;

@@ -1190,7 +1190,7 @@ namespace MarketingPlatform.Client
             {
                 // int.MinValue is kept apart from every code the server can send (-1, 1000 and the
                 // like), so callers can tell a local network failure from a server-side one.
-                b = new BaseModel<T>() { Code = int.MinValue, Msg = "当前网络不可用，请检查你的网络设置" };
+                b = new BaseModel<T>() { Code = int.MinValue, Msg = Const.VisitServerFailure };
             }
 
             return b;
@@ -1214,7 +1214,7 @@ namespace MarketingPlatform.Client
             }
             else
             {
-                b = new BaseModel<T>() { Code = int.MinValue, Msg = "当前网络不可用，请检查你的网络设置" };
+                b = new BaseModel<T>() { Code = int.MinValue, Msg = Const.VisitServerFailure };
             }
 
             return b;
@@ -1238,7 +1238,7 @@ namespace MarketingPlatform.Client
             }
             else
             {
-                b = new BaseModel<T>() { Code = int.MinValue, Msg = "当前网络不可用，请检查你的网络设置" };
+                b = new BaseModel<T>() { Code = int.MinValue, Msg = Const.VisitServerFailure };
             }
 
             return b;

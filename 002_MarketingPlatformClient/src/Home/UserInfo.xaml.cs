@@ -334,7 +334,7 @@ namespace MarketingPlatform.Client.Home
                 }
                 // The counter is reset to 60 only after a successful send, and the link is swapped
                 // for the countdown text before the timer starts.
-                _counterResetPassword = 60;
+                _counterResetPassword = Const.CheckCodeTimeoutDefault;
                 TextBlockResetPassword.Visibility = Visibility.Collapsed;
                 TextBlockResetPasswordCounter.Visibility = Visibility.Visible;
                 TextBlockResetPasswordCounter.Text = string.Format("{0} 秒", _counterResetPassword);

@@ -61,9 +61,9 @@ namespace MarketingPlatform.Client.Home
                     break;
             }
             this.TxtScore.FontSize = size;
-            // A total of 300 or more counts as passing. The same 300 is written into the hint text
-            // below, so both must change together.
-            if (total >= 300)
+            // A total of Const.BaseScore or more counts as passing. The hint text below names the
+            // same score.
+            if (total >= Const.BaseScore)
             {
                 this.TxtTitle.Text = "您的推广综合评估非常好，请继续保持！";
                 // Cleared so that a hint from an earlier failing total does not remain.
@@ -77,7 +77,7 @@ namespace MarketingPlatform.Client.Home
             else
             {
                 this.TxtTitle.Text = "您的推广综合评估不理想，需要立即改善！";
-                this.TxtTitleHint.Text = string.Format("温馨提示：系统基础达标分数为{0}分，您的分数不理想，需要立即改善。您可以参照对比下面的详细分数诊断结果，进行改善和提升。", 300);
+                this.TxtTitleHint.Text = string.Format("温馨提示：系统基础达标分数为{0}分，您的分数不理想，需要立即改善。您可以参照对比下面的详细分数诊断结果，进行改善和提升。", Const.BaseScore);
                 this.PathScore.Stroke = _BrushOrange;
                 this.TxtScore.Foreground = _BrushOrange;
                 this.TxtScoreLabel.Foreground = _BrushOrange;

@@ -250,14 +250,14 @@ namespace MarketingPlatform.Client.Website
         {
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog()
             {
-                Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg"
+                Filter = Const.OpenFileDialogImageFilter
             };
 
             if (dialog.ShowDialog() == true)
             {
                 string fileName = dialog.FileName;
                 FileInfo fileInfo = new FileInfo(fileName);
-                if (fileInfo.Length > (1024 * 1024 * 2))
+                if (fileInfo.Length > (1024 * 1024 * Const.MaxImageSizeMB))
                 {
                     this.ShowMessage(string.Format("文件大小在{0}M以内！", 2));
                     return;

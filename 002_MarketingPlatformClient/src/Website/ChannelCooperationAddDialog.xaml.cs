@@ -50,7 +50,7 @@ namespace MarketingPlatform.Client.Website {
 
         private void BorderChannelCooperationImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
             var dialog = new OpenFileDialog {
-                Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg"
+                Filter = Const.OpenFileDialogImageFilter
             };
             if (dialog.ShowDialog() == true) {
                 var filePath = dialog.FileName;

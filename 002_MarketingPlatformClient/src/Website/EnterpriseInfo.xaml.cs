@@ -125,7 +125,7 @@ namespace MarketingPlatform.Client.Website
         private void BorderWechat_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            ofd.Filter = Const.OpenFileDialogImageFilter;
             if (ofd.ShowDialog() == true)
             {
                 string fileName = ofd.FileName;
@@ -162,7 +162,7 @@ namespace MarketingPlatform.Client.Website
         private void BorderLogo_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            ofd.Filter = Const.OpenFileDialogImageFilter;
             if (ofd.ShowDialog() == true)
             {
                 string fileName = ofd.FileName;
@@ -195,7 +195,7 @@ namespace MarketingPlatform.Client.Website
         private void BorderIcon_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "图标文件(*ico)|*.ico";
+            ofd.Filter = Const.OpenFileDialogIconFilter;
             if (ofd.ShowDialog() == true)
             {
                 string fileName = ofd.FileName;
@@ -222,7 +222,7 @@ namespace MarketingPlatform.Client.Website
         private void BorderEnterprise_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            ofd.Filter = Const.OpenFileDialogImageFilter;
             if (ofd.ShowDialog() == true)
             {
                 string fileName = ofd.FileName;

@@ -1117,7 +1117,7 @@ namespace MarketingPlatform.Client.Website
             {
                 var dialog = new OpenFileDialog
                 {
-                    Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg"
+                    Filter = Const.OpenFileDialogImageFilter
                 };
                 if (dialog.ShowDialog() == true)
                 {
@@ -1190,7 +1190,7 @@ namespace MarketingPlatform.Client.Website
         {
             var dialog = new OpenFileDialog
             {
-                Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg",
+                Filter = Const.OpenFileDialogImageFilter,
                 Multiselect = true,
             };
             if (dialog.ShowDialog() == true)

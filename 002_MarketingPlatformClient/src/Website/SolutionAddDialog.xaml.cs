@@ -52,7 +52,7 @@ namespace MarketingPlatform.Client.Website
         private void BorderSolutionImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // 文件对话窗口
-            var dialog = new OpenFileDialog {Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg"};
+            var dialog = new OpenFileDialog {Filter = Const.OpenFileDialogImageFilter};
             if (dialog.ShowDialog() != true) return;
 
             var file = dialog.FileName;

@@ -61,7 +61,7 @@ namespace MarketingPlatform.Client.Website
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg"
+                Filter = Const.OpenFileDialogImageFilter
             };
             bool? result = openFileDialog.ShowDialog();
             if (result == true)

@@ -58,7 +58,7 @@ namespace MarketingPlatform.Client.Website
         private void BorderNewsImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            openFileDialog.Filter = Const.OpenFileDialogImageFilter;
             if (openFileDialog.ShowDialog() == true)
             {
                 string imageFile = openFileDialog.FileName;

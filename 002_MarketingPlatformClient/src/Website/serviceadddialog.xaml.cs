@@ -51,7 +51,7 @@ namespace MarketingPlatform.Client.Website
         {
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
             // Picks a png or jpg image, limited to 2,097,152 bytes (2 × 1024 × 1024, i.e. 2 MB).
-            dialog.Filter = "图片文件(*png,*.jpg)|*.png;*.jpg;*.jpeg";
+            dialog.Filter = Const.OpenFileDialogImageFilter;
             bool? result = dialog.ShowDialog();
             if (result == true)
             {
