@@ -22,7 +22,7 @@ namespace MarketingPlatform.Client
         {
             // The password arrives already hashed and is sent as given, unlike Register and
             // ResetPassword, which encrypt it here.
-            return GetServiceResult<object>("api/user/auth/login", new KeyValuePair<string, string>[] { new KeyValuePair<string, string>("username", userName), new KeyValuePair<string, string>("password", passwordMd5) });
+            return PostServiceResult<object>("api/user/auth/login", new KeyValuePair<string, string>[] { new KeyValuePair<string, string>("username", userName), new KeyValuePair<string, string>("password", passwordMd5) });
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace MarketingPlatform.Server
 
         void AddUserRoutes()
         {
-            Get("api/user/auth/login", r =>
+            Post("api/user/auth/login", r =>
             {
                 var user = FindUser(r["username"]);
                 if (user == null || !string.Equals((string)user["Password"], r["password"], StringComparison.OrdinalIgnoreCase))

@@ -27,7 +27,7 @@ namespace MarketingPlatform.Client.Tests
             string mobile = _server.Register();
             HttpClientHelper.LastToken = null;
 
-            Assert.Equal(0, Get("api/user/auth/login", "username", mobile, "password", Md5("secret1")).Code);
+            Assert.Equal(0, Post("api/user/auth/login", "username", mobile, "password", Md5("secret1")).Code);
             Assert.StartsWith(_server.Host.FindUserId(mobile) + "\t", Util.GetToken(HttpClientHelper.LastToken));
             Assert.Equal(0, Get("api/user/auth/autologin").Code);
 
