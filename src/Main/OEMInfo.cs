@@ -167,7 +167,8 @@ namespace MarketingPlatform.Client
         {
             get
             {
-                return _AboutUsIcons[_Index];
+                // Entry 0 (about_ims) stands ahead of the agents' icons.
+                return _AboutUsIcons[_Index + 1];
             }
         }
 

@@ -33,6 +33,15 @@ namespace MarketingPlatform.Client.Tests
         }
 
         [Fact]
+        public void OEMInfoGivesTheAgentItsOwnIcons()
+        {
+            MarketingPlatform.Client.Common.OEM.Initialize(5);
+
+            Assert.Equal("/Main;component/images/index/logo_oem1.png", OEMInfo.MainWindowTitleIcon);
+            Assert.Equal("/Main;component/images/about_oem1.png", OEMInfo.AboutUsIcon);
+        }
+
+        [Fact]
         public void NPOIHelperExportWritesTheHeaderAndTheRows()
         {
             var table = new DataTable();
