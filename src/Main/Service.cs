@@ -386,7 +386,7 @@ namespace MarketingPlatform.Client
         /// <returns></returns>
         internal static BaseModel<object> AddOrEditWebsiteNewsSource(WebsiteNewsSourceModel model)
         {
-            return PostServiceResult<object>("api/cms/information/newssourceaddoredit", new[] { new KeyValuePair<string, string>("NodeId", string.Format("{0}", model.NodeId)), new KeyValuePair<string, string>("LinkUrl", model.LinkUrl) });
+            return PostServiceResult<object>("api/cms/information/newssourceaddoredit", new[] { new KeyValuePair<string, string>("Id", string.Format("{0}", model.Id)), new KeyValuePair<string, string>("NodeId", string.Format("{0}", model.NodeId)), new KeyValuePair<string, string>("LinkUrl", model.LinkUrl) });
         }
         /// <summary>
         /// 添加或编辑新闻

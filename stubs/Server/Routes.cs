@@ -527,7 +527,14 @@ namespace MarketingPlatform.Server
             Cms("api/cms/information", "news", new[] { "Id", "Title", "NodeId", "ContentInfo", "Desc", "Author", "Source", "ImageUrl", "IsHot", "IsNew", "State", "MetaTitle", "MetaKeyword", "MetaDesc", "Auto" });
             Post("api/cms/information/recorena/{id}", r => Toggle(r, "news", r.Id, "IsTop"));
             Get("api/cms/information/canaddnewssource", r => Ok(!Mine(r, "newssource").Any()));
-            Post("api/cms/information/newssourceaddoredit", r => Mine(r, "newssource").Any() ? Fail(1013, "已添加新闻源！") : Ok(Store(r, "newssource", Form(r, "NodeId", "LinkUrl"))["Id"]));
+            Post("api/cms/information/newssourceaddoredit", r =>
+            {
+                var values = Form(r, "Id", "NodeId", "LinkUrl");
+                if ((int)values["Id"] == 0 && Mine(r, "newssource").Any())
+                    return Fail(1013, "已添加新闻源！");
+                var source = Store(r, "newssource", values);
+                return source == null ? NotFound : Ok(source["Id"]);
+            });
             Cms("api/cms/case", "case", ArticleFields);
             Cms("api/cms/channel", "channel", ArticleFields);
             Cms("api/cms/service", "service", ArticleFields);

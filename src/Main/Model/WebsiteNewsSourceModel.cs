@@ -5,6 +5,7 @@ namespace MarketingPlatform.Client.Model
     /// </summary>
     public class WebsiteNewsSourceModel
     {
+        public int Id { get; set; }
         /// <summary>
         /// A source link tied to a column by NodeId.
         /// </summary>

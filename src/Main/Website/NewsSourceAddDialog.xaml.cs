@@ -168,6 +168,7 @@ namespace MarketingPlatform.Client.Website
         private WebsiteNewsSourceModel GetModel()
         {
             WebsiteNewsSourceModel model = new WebsiteNewsSourceModel();
+            model.Id = _id ?? 0;
             model.LinkUrl = _viewModel.Hyperlink;
 
 
